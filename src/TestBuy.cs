@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Purchasing;
+
+/// <summary>
+/// Purchase test hook; the button is assigned in the inspector.
+/// </summary>
+public class TestBuy : MonoBehaviour
+{
+    [SerializeField] private Button button;
+
+    public void OnTestBuyClick()
+    {
+    }
+}
