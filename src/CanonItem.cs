@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EnhancedUI.EnhancedScroller;
 using UnityEngine;
 using UnityEngine.UI;
 

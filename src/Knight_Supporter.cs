@@ -76,7 +76,7 @@ public class Knight_Supporter : BaseSubcharacter
                 {
                     if ((_trans.tag == "Enemy"))
                         if (Vector3.Distance(_trans.position, gate.transform.position) < 4)
-                            if ((_trans.GetComponent<MonsterController>().movePattern == MonsterController.MonsterMovePattern.toTheHeart))
+                            if ((_trans.GetComponent<MonsterController>().movePattern == MonsterController.MovePattern.Normal))
                             {
                                 if ((!_trans.GetComponent<MonsterController>()._isBoss) &&
                                 (_trans.GetComponent<Rigidbody2D>() != null))

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
-using Stores;
 
 public class PickCanonManager : MonoBehaviour
 {

@@ -1,0 +1,28 @@
+// Stand-in for DOTween (DG.Tweening): the Ease and LoopType enums and the callback delegates.
+namespace DG.Tweening
+{
+    public delegate T DOGetter<out T>();
+
+    public delegate void DOSetter<in T>(T pNewValue);
+
+    public delegate void TweenCallback();
+
+    public enum Ease
+    {
+        Unset,
+        Linear,
+        InSine, OutSine, InOutSine,
+        InQuad, OutQuad, InOutQuad,
+        InCubic, OutCubic, InOutCubic,
+        InExpo, OutExpo, InOutExpo,
+        InBack, OutBack, InOutBack,
+        InBounce, OutBounce, InOutBounce
+    }
+
+    public enum LoopType
+    {
+        Restart,
+        Yoyo,
+        Incremental
+    }
+}
