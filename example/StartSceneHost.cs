@@ -15,11 +15,7 @@ public static class StartSceneHost
         var camera = Make.Node("Main Camera", null, typeof(Camera)).Activate();
         camera.tag = "MainCamera";
 
-        var music = Make.Node("MusicManager", null, typeof(MusicManager));
-        var manager = music.GetComponent<MusicManager>();
-        manager.Set("musicSource", music.AddComponent<AudioSource>()).Set("soundSource", music.AddComponent<AudioSource>());
-        music.Activate();
-
+        Music();
         var canvas = Make.Node("Canvas", null);
         var gold = Make.Child<Text>(canvas.transform, "GoldText");
         var start = canvas.AddComponent<StartScene>()
@@ -27,6 +23,18 @@ public static class StartSceneHost
             .Set("mainTheme", Resources.Load<AudioClip>("Sounds/MainTheme"));
         canvas.Activate();
         return start;
+    }
+
+    /// <summary>
+    /// The music manager with its music and sound sources.
+    /// </summary>
+    public static MusicManager Music()
+    {
+        var music = Make.Node("MusicManager", null, typeof(MusicManager));
+        music.GetComponent<MusicManager>()
+            .Set("musicSource", music.AddComponent<AudioSource>()).Set("soundSource", music.AddComponent<AudioSource>());
+        music.Activate();
+        return MusicManager.instance;
     }
 
     /// <summary>

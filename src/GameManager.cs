@@ -190,7 +190,7 @@ public class GameManager : MonoBehaviour
     public void RecoveryHealth()
     {
         var healGameObject = Instantiate(healthFx);
-        healthFx.SetActive(true);
+        healGameObject.SetActive(true);
         Destroy(healGameObject, 1.5f);
     }
     #endregion
