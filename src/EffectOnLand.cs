@@ -15,7 +15,7 @@ public class EffectOnLand : MonoBehaviour {
 		if (col.transform.tag == "Enemy"
 		    && col.transform.GetComponent<MonsterController> () != null
 		    && canon != null) {
-		
+			canon.AddEffect(col.transform.GetComponent<MonsterController>(), transform.position, canon.damage, effectType, canon.damage);
 		}
 
     }

@@ -190,3 +190,242 @@ public class BattleFlowTests : GameTest
         Assert.Equal(new Color(255, 237, 0, 255), battle.pick.pickedSlot[1].GetComponent<Image>().color);
     }
 }
+
+public class BattleEndTests : GameTest
+{
+    /// <summary>Runs until the wave's monsters are out, then kills them all with true damage.</summary>
+    private static void ClearWave(BattleScene battle, int count)
+    {
+        while (battle.Monsters().Length < count) EngineHost.Run(0.5f);
+        foreach (var monster in battle.Monsters()) monster.Hit(1000, 2);
+        EngineHost.Run(2.1f);
+    }
+
+    [Fact]
+    public void J30_ItemsDropAndAreTappedForAmmoGoldOrHealth()
+    {
+        BattleScene.Unlock("Ice Cannon");
+        var battle = BattleScene.Open(3);
+        battle.Battle("IceCannon");
+        var game = battle.game;
+        Assert.Equal(new[] { "Gold", "HP", "IceCannon" }, game.itemList.Select(i => i.itemName));
+        Item Drop()
+        {
+            for (var i = 0; i < 200 && battle.Live<Item>("Gold(Clone)").Length + battle.Live<Item>("HP(Clone)").Length + battle.Live<Item>("IceCannon(Clone)").Length == 0; i++)
+            {
+                game.GenItem(new Vector3(0, 0));
+            }
+            return Object.FindObjectsOfType<Item>().First(i => i.name.EndsWith("(Clone)"));
+        }
+
+        var item = Drop();
+        Assert.True(item.GetComponent<Rigidbody2D>().velocity.y > 0);
+        EngineHost.Step();
+        Assert.Single(Object.FindObjectsOfType<TutoriolHand>());
+        var ammo = game.canonBulletArrays[1];
+        var gold = game.goldRewarded;
+        BattleScene.Tap(item.transform.position);
+        EngineHost.Step();
+        Assert.Equal(ammo + (item.itemName == "IceCannon" ? 1 : 0), game.canonBulletArrays[1]);
+        Assert.Equal(gold + (item.itemName == "Gold" ? 20 : 0), game.goldRewarded);
+        EngineHost.Run(1f);
+        Assert.True(item == null);
+
+        game.Hit(50);
+        game.itemList.RemoveAll(i => i.itemName != "HP");
+        item = Drop();
+        BattleScene.Tap(item.transform.position);
+        EngineHost.Step();
+        Assert.Equal(0.8f, game.myHealthBar.fillAmount, 3);
+        Assert.Single(battle.Live<Transform>("HealthFx(Clone)"));
+        Assert.False(game.healthFx.activeSelf);
+        EngineHost.Run(1.6f);
+        Assert.Empty(battle.Live<Transform>("HealthFx(Clone)"));
+
+        item = Drop();
+        EngineHost.Run(5.8f);
+        Assert.True(item == null);
+    }
+
+    [Fact]
+    public void J31_WavesFollowEachOtherAndTheWinIsSaved()
+    {
+        var battle = BattleScene.Open(2);
+        battle.Battle();
+        var game = battle.game;
+        Assert.Equal(1 / 3f, game.waveBarSlider.value, 3);
+        ClearWave(battle, 3);
+        Assert.Equal(new[] { "wave1" }, game.spawnerMonster.Cast<Transform>().Select(s => s.name));
+        Assert.True(game.spawnerMonster.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(0f, game.waveBarSlider.value);
+
+        game.Hit(50);
+        ClearWave(battle, 4);
+        Assert.True(game.isFinishGame);
+        var save = LevelController.LoadGame();
+        Assert.Equal(3, save.CurrentLevel);
+        Assert.Equal(2, save.StarDictionary[2]);
+        Assert.Contains("EndGameWin:2", Analytics.Events);
+        Assert.Contains(Social.ScoreReports, r => r.Board == "LEADERBOARD_STARS_ID" && r.Score == 2);
+        Assert.Equal("End", game.GetComponent<AudioSource>().clip.name);
+        EngineHost.Run(2.1f);
+        var board = game.resultPanel.transform.GetChild(0);
+        Assert.True(board.gameObject.activeSelf);
+        Assert.Equal("+" + game.goldRewarded, board.Find("Mainboard/Point").GetComponent<Text>().text);
+        Assert.Equal(new[] { true, true, false }, board.Find("Smallboard/Stars").Cast<Transform>().Select(s => s.GetChild(0).gameObject.activeSelf));
+        Assert.Equal("win_loop", game.skeletonResultAnim.state.GetCurrent(0).Animation.Name);
+        board.Find("Mainboard/Next").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(3, GameManager.Level);
+    }
+
+    [Fact]
+    public void J31_UnlockLevelsShowTheUnlockAndTheLastLevelTheEndPanel()
+    {
+        var battle = BattleScene.Open(0);
+        battle.Battle();
+        ClearWave(battle, 3);
+        ClearWave(battle, 4);
+        Assert.Equal("Revenant Unlocked !", battle.game.unlockedPanel.transform.Find("Text").GetComponent<Text>().text);
+        Assert.NotNull(battle.game.supporterDataArrays[2].CurrentStatData);
+        Assert.False(battle.game.isFinishGame);
+        battle.game.Win();
+        EngineHost.Run(0.6f);
+        Assert.Equal(Vector3.zero, battle.game.unlockedPanel.transform.localScale);
+        Assert.True(battle.game.resultPanel.activeSelf);
+
+        battle = BattleScene.Open(49);
+        battle.game.Win();
+        EngineHost.Step();
+        Assert.True(GameObject.Find("EndAll") != null);
+        Assert.Equal(50, LevelController.LoadGame().CurrentLevel);
+    }
+
+    [Fact]
+    public void J32_TowerHitsLowerHealthUntilTheGameIsLost()
+    {
+        var battle = BattleScene.Open(1);
+        battle.Battle();
+        var game = battle.game;
+        game.Hit(30);
+        Assert.Equal(0.7f, game.myHealthBar.fillAmount, 3);
+        game.Hit(80);
+        Assert.Equal(0f, game.myHealthBar.fillAmount);
+        Assert.True(game.isFinishGame);
+        Assert.True(battle.tower.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("LoseAnim"));
+        Assert.Equal("End", game.GetComponent<AudioSource>().clip.name);
+        Assert.Contains("EndGameLose:1", Analytics.Events);
+        EngineHost.Run(1.1f);
+        var board = game.resultPanel.transform.GetChild(0);
+        Assert.Null(board.Find("Mainboard/Image"));
+        Assert.True(board.Find("Smallboard/Text").gameObject.activeSelf);
+        board.Find("Mainboard/Next").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(1, Singleton<AdmobManager>.Instance.InterstitialShows);
+        EngineHost.Step();
+        Assert.Equal("UpgradeShop", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(1, UpgradeShopController.currrentLevel);
+        UpgradeShopController.currrentLevel = -1;
+    }
+
+    [Fact]
+    public void J33_ResultButtonsLoadTheNextLevelRestartOrTheMenu()
+    {
+        MenuScenes.Register();
+        var battle = BattleScene.Open(14);
+        battle.game.NextLevel();
+        Assert.Equal(15, GameManager.Level);
+        EngineHost.Step();
+        Assert.Equal("MainGame_Desert", LoadingScene.sceneToLoad);
+        Assert.Equal(1, Singleton<AdmobManager>.Instance.InterstitialShows);
+
+        PlayerPrefs.SetInt("InAppPurchased", 1);
+        battle = BattleScene.Open(24);
+        Time.timeScale = 0;
+        battle.game.Restart();
+        Assert.Equal(1f, Time.timeScale);
+        EngineHost.Step();
+        Assert.Equal("MainGame_Desert", LoadingScene.sceneToLoad);
+        Assert.Equal(1, Singleton<AdmobManager>.Instance.InterstitialShows);
+
+        battle = BattleScene.Open(24);
+        battle.game.OnClickMenu();
+        EngineHost.Step();
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("MainTheme", MusicManager.instance.GetComponent<AudioSource>().clip.name);
+        Assert.True(MusicManager.instance.GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
+    public void J34_ARewardedVideoDoublesTheGold()
+    {
+        GameUtils.Gold = 9000;
+        var battle = BattleScene.Open(2);
+        battle.Battle();
+        battle.game.AddPoint(1000);
+        battle.game.Win();
+        EngineHost.Run(2.1f);
+        var ads = battle.game.unityAdsManager;
+        ads.OnClickShow();
+        EngineHost.Step();
+        Assert.Equal(10000 + 1000 + 500, GameUtils.Gold);
+        Assert.Contains(Social.ProgressReports, r => r.AchievementId == "YOUR_BIG_COLLECTOR_ACHIEVEMENT_ID");
+        Assert.Equal("+ 2000", battle.game.resultPanel.transform.Find("Board/Mainboard/Point").GetComponent<Text>().text);
+        Assert.Equal(new[] { "rewardedVideo" }, UnityEngine.Advertisements.Advertisement.ShownPlacements);
+        Assert.Null(battle.game.resultPanel.transform.Find("Board/Mainboard/Image"));
+        EngineHost.Run(3.1f);
+        Assert.False(ads._loadingAdsPanel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J35_PauseStopsTimeAndResumeRestartsIt()
+    {
+        var battle = BattleScene.Open(1);
+        battle.Battle();
+        var game = battle.game;
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(game.isPaused);
+        Assert.True(game.pausePanel.activeSelf);
+        Assert.True(game.GetComponent<AudioSource>().mute);
+        EngineHost.Run(0.6f);
+        Assert.Equal(5f, game.pausePanel.transform.GetChild(0).position.y, 2);
+
+        game.OnClickResume();
+        EngineHost.Run(0.6f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(game.isPaused);
+        Assert.False(game.pausePanel.activeSelf);
+        Assert.False(game.GetComponent<AudioSource>().mute);
+
+        game.SendMessage("OnApplicationPause", true);
+        Assert.Equal(0f, Time.timeScale);
+        game.musicSliderBar.value = -30;
+        game.soundEffectSliderBar.value = -10;
+        game.OnChangeMusic();
+        game.OnChangeSFX();
+        Assert.Equal(-80f, MusicManager.instance.MusicVolume);
+        Assert.Equal(-10f, MusicManager.instance.SoundVolume);
+    }
+
+    [Fact]
+    public void J36_NextWaveButtonAndHidingAWavesSpawner()
+    {
+        var battle = BattleScene.Open(5);
+        battle.Battle();
+        var game = battle.game;
+        EngineHost.Run(0.1f);
+        Assert.NotEmpty(battle.Monsters());
+        game.OnClickNextWave();
+        EngineHost.Step();
+        Assert.Empty(battle.Monsters());
+        Assert.All(game.spawnerMonster.Cast<Transform>(), s => Assert.Equal("wave1", s.name));
+
+        var button = Make.Node("Wave1", battle.canvas, typeof(Image));
+        game.HideShowMonster(button);
+        Assert.All(game.spawnerMonster.Cast<Transform>(), s => Assert.False(s.gameObject.activeSelf));
+        Assert.Equal(Color.gray, button.GetComponent<Image>().color);
+        game.HideShowMonster(button);
+        Assert.All(game.spawnerMonster.Cast<Transform>(), s => Assert.True(s.gameObject.activeSelf));
+        Assert.Equal(Color.white, button.GetComponent<Image>().color);
+    }
+}

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Social (sign-in, achievements and leaderboards): no network; each
-// report and score is recorded and answered success at once; the screens asked for are recorded.
+// report and score is recorded and answered success in the next frame, as a service answers
+// later; the screens asked for are recorded.
 using System;
 using System.Collections.Generic;
 
@@ -22,6 +23,15 @@ namespace UnityEngine
         private static readonly List<ProgressReport> progressReports = new List<ProgressReport>();
         private static readonly List<ScoreReport> scoreReports = new List<ScoreReport>();
         private static readonly List<string> screensShown = new List<string>();
+        private static readonly List<Action<bool>> answers = new List<Action<bool>>();
+
+        // Answers success to the reports made before this frame.
+        internal static void HostUpdate()
+        {
+            var due = answers.ToArray();
+            answers.Clear();
+            foreach (var callback in due) callback?.Invoke(true);
+        }
 
         public static IReadOnlyList<ProgressReport> ProgressReports => progressReports;
 
@@ -33,13 +43,13 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             progressReports.Add(new ProgressReport { AchievementId = achievementID, Progress = progress });
-            callback?.Invoke(true);
+            answers.Add(callback);
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             scoreReports.Add(new ScoreReport { Score = score, Board = board });
-            callback?.Invoke(true);
+            answers.Add(callback);
         }
 
         public static void ShowAchievementsUI() => screensShown.Add("Achievements");
@@ -51,6 +61,7 @@ namespace UnityEngine
             progressReports.Clear();
             scoreReports.Clear();
             screensShown.Clear();
+            answers.Clear();
         }
     }
 }
