@@ -394,6 +394,7 @@ public class MonsterController : MonoBehaviour
                                 Vector3 _desPos = new Vector3((gameManager.towerTargetPoint.transform.position + Vector3.right * 2).x, _go.transform.position.y, _go.transform.position.z);
                                 iTween.MoveTo(_newTrans, iTween.Hash("position", gameManager.towerTargetPoint.transform.position + Vector3.right * 2 + Vector3.up * 2.4f, "time", lobTime, "islocal", false, "easeType", iTween.EaseType.linear, "oncomplete", "OnCompleteToss", "oncompletetarget", gameObject, "oncompleteparams", _newTrans));
                                 _monsterNumber++;
+                                i--;
                             }
                         }
                     }
@@ -545,13 +546,13 @@ public class MonsterController : MonoBehaviour
                 if(_col != null && _col.GetComponent<MonsterController>() != null)
                 {
                     MonsterController _mo = _col.GetComponent<MonsterController>();
-                    if (_mo.health + _mo.health * 0.05f <= maxHealth)
+                    if (_mo.health + _mo.health * 0.05f <= _mo.maxHealth)
                     {
                         _mo.health += _mo.health * 0.05f;
                     }
                     else
                     {
-                        _mo.health = maxHealth;
+                        _mo.health = _mo.maxHealth;
                     }
                     _mo.StartCoroutine(_mo.FadeHealthBar(_mo.health));
                 }
