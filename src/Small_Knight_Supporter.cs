@@ -161,7 +161,7 @@ public class Small_Knight_Supporter : BaseSubcharacter
             #endregion
             health -= _dmg;
             healthBar.transform.parent.gameObject.SetActive(true);
-            iTween.ScaleBy(healthBar, iTween.Hash("x", health / hp, "time", 0.5f));
+            iTween.ScaleTo(healthBar, iTween.Hash("x", health / hp, "time", 0.5f));
             if (health <= 0)
             {
                 // Set before Die so any later hit is ignored.
