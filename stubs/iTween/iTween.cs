@@ -24,7 +24,7 @@ public class iTween : MonoBehaviour
         pingPong
     }
 
-    private enum Kind { MoveTo, MoveBy, ScaleTo, ScaleBy, RotateTo, RotateAdd, ShakePosition, ShakeRotation, ColorTo }
+    private enum Kind { MoveTo, MoveBy, ScaleTo, RotateTo, RotateAdd, ShakePosition, ShakeRotation, ColorTo }
 
     private Kind kind;
     private Hashtable args;
@@ -62,7 +62,6 @@ public class iTween : MonoBehaviour
     public static void ScaleTo(GameObject target, Hashtable args) => Launch(target, args, Kind.ScaleTo);
 
     // "amount" and/or x, y, z multiply the local scale.
-    public static void ScaleBy(GameObject target, Hashtable args) => Launch(target, args, Kind.ScaleBy);
 
     public static void RotateTo(GameObject target, Vector3 rotation, float time) => RotateTo(target, Hash("rotation", rotation, "time", time));
 
@@ -156,11 +155,9 @@ public class iTween : MonoBehaviour
         begun = true;
         if (kind != Kind.MoveBy && kind != Kind.RotateAdd)
         {
-            var group = kind == Kind.ScaleBy ? Kind.ScaleTo : kind;
             foreach (var other in GetComponents<iTween>())
             {
-                var otherGroup = other.kind == Kind.ScaleBy ? Kind.ScaleTo : other.kind;
-                if (other != this && other.begun && !other.stopped && otherGroup == group)
+                if (other != this && other.begun && !other.stopped && other.kind == kind)
                 {
                     if (other.kind == Kind.ShakePosition || other.kind == Kind.ShakeRotation)
                     {
@@ -179,11 +176,6 @@ public class iTween : MonoBehaviour
             case Kind.ScaleTo:
                 from = transform.localScale;
                 to = Axes(args["scale"] is Vector3 s ? s : from);
-                break;
-            case Kind.ScaleBy:
-                from = transform.localScale;
-                var m = Axes(args["amount"] is Vector3 a ? a : new Vector3(1f, 1f, 1f));
-                to = new Vector3(from.x * m.x, from.y * m.y, from.z * m.z);
                 break;
             case Kind.RotateTo:
                 from = isLocal ? transform.localEulerAngles : transform.eulerAngles;
@@ -224,7 +216,6 @@ public class iTween : MonoBehaviour
                 Position = from + (to - from) * e;
                 break;
             case Kind.ScaleTo:
-            case Kind.ScaleBy:
                 transform.localScale = from + (to - from) * e;
                 break;
             case Kind.RotateTo:
