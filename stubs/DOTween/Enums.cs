@@ -9,14 +9,12 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic,
-        InExpo, OutExpo, InOutExpo,
-        InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
+        OutQuad,
+        InCubic, OutCubic,
+        OutExpo,
+        OutBack,
+        InBounce, OutBounce
     }
 
     public enum LoopType

@@ -26,7 +26,6 @@ namespace UnityEngine
         /// <summary>Destroys at the end of the frame, or t seconds of scaled time later.</summary>
         public static void Destroy(Object obj, float t = 0) => EngineHost.ScheduleDestroy(obj, t);
         public static void DestroyObject(Object obj, float t = 0) => EngineHost.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -152,7 +151,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -160,12 +158,8 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) =>
-            EngineHost.StartCoroutine(this, (IEnumerator)EngineHost.Invoke(this, methodName, null), methodName);
         /// <summary>Stops only the coroutines started with that name, as in Unity.</summary>
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

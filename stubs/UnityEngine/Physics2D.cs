@@ -12,7 +12,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
     }
 
     /// <summary>An axis-aligned box of size times the object's scale, at its position plus
@@ -37,10 +36,9 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1;
         public bool isKinematic;
-        public float mass = 1;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
     }
 
     /// <summary>Built by the host to send with OnCollisionEnter2D: the other object's collider.</summary>

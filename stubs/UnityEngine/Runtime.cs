@@ -25,16 +25,12 @@ namespace UnityEngine
         public static int height => EngineHost.ScreenHeight;
     }
 
-    public enum KeyCode { None, Escape, Home, Space, Return, Mouse0 }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None, Escape, Home }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     /// <summary>What the host set for the current frame (EngineHost.PressKey, Click, SetTouches).</summary>
@@ -65,7 +61,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
     }
 
-    /// <summary>Ints, floats and strings kept in memory for the run.</summary>
+    /// <summary>Ints and floats kept in memory for the run.</summary>
     public static class PlayerPrefs
     {
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -73,12 +69,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => values[key] = value;
         public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     /// <summary>Prefabs the host registered, text files under Resources next to the game's

@@ -15,18 +15,15 @@ namespace UnityEngine.UI
         /// <summary>The material set, else the shared default one.</summary>
         public Material material { get => m_Material ?? defaultMaterial; set => m_Material = value; }
         public virtual void SetNativeSize() { }
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         public float fillAmount = 1;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }

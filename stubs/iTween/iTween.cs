@@ -9,12 +9,10 @@ public class iTween : MonoBehaviour
     public enum EaseType
     {
         linear,
-        easeInQuad, easeOutQuad, easeInOutQuad,
-        easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInSine, easeOutSine, easeInOutSine,
-        easeInExpo, easeOutExpo, easeInOutExpo,
-        easeInBack, easeOutBack, easeInOutBack,
-        easeInBounce, easeOutBounce, easeInOutBounce
+        easeOutQuad,
+        easeInCubic, easeOutCubic,
+        easeOutExpo,
+        easeInBounce, easeOutBounce
     }
 
     public enum LoopType
@@ -233,7 +231,8 @@ public class iTween : MonoBehaviour
                 applied = e;
                 break;
             case Kind.RotateAdd:
-                transform.Rotate(to * (e - applied));
+                var turn = to * (e - applied);
+                transform.Rotate(turn.x, turn.y, turn.z);
                 applied = e;
                 break;
             case Kind.ShakePosition:
