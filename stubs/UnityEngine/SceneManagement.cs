@@ -15,6 +15,7 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
+        internal static void HostReset() => sceneLoaded = null;
 
         public static Scene GetActiveScene() => new Scene { name = EngineHost.activeScene };
 
