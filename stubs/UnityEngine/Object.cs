@@ -157,21 +157,21 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
-        /// <summary>Stops only the coroutines started with that name, as in Unity.</summary>
-        public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName);
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
+        /// <summary>Stops only the coroutines started with that name, as in Unity; the scripts start
+        /// none by name, so there is none to stop.</summary>
+        public void StopCoroutine(string methodName) { }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)EngineHost.Create(typeof(T), true);
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)EngineHost.CreateAsset(typeof(T));
     }
 
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal string methodName;
         internal float resumeAt;
         internal Coroutine waitingFor;
         internal int advancedFrame;

@@ -94,7 +94,7 @@ namespace UnityEngine
             path = path.Replace('\\', '/');
             if (!EngineHost.placeholders.TryGetValue((path, typeof(T)), out var blank))
             {
-                blank = EngineHost.Create(typeof(T), true);
+                blank = EngineHost.CreateAsset(typeof(T));
                 blank.name = Path.GetFileName(path);
                 EngineHost.placeholders[(path, typeof(T))] = blank;
             }
