@@ -362,8 +362,7 @@ public class CanonController : MonoBehaviour
       case 2:// Fire Effect - burn damage over time.
         _monster.Hit(_dmg, (int)Monster.DAMAGE_TYPE.MAGICAL, _absDmg);
         int damage = (int)(0.3f * this.damage);
-        _monster.gameObject.AddComponent<BurningEffect>();
-        _monster.gameObject.GetComponent<BurningEffect>().damage = damage;
+        _monster.gameObject.AddComponent<BurningEffect>().damage = damage;
         break;
       case 3: // Sniper Drone Effect - no extra effect
         break;
@@ -376,8 +375,7 @@ public class CanonController : MonoBehaviour
         break;
       case 6:// Toxic Effect - poison damage over time
         int _damage = (int)(0.2f * this.damage);
-        _monster.gameObject.AddComponent<ToxicEffect>();
-        _monster.gameObject.GetComponent<ToxicEffect>().damage = _damage;
+        _monster.gameObject.AddComponent<ToxicEffect>().damage = _damage;
         break;
       case 7:// Steel Effect
         _monster.Hit(_dmg,2 , _absDmg);

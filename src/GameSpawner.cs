@@ -45,6 +45,7 @@ public class GameSpawner : MonoBehaviour
         while ((isGenEnemy == true) && (currentNumberOfMonster < maxNumberOfMonster) && (!gameManager.isFinishGame))
         {
             GameObject _en = Instantiate(enemy);
+            _en.name = enemy.name;
             gameManager.SpawnMonster();
             _en.transform.parent = monsterPool;
             float _randomY = 0f;

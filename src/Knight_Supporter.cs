@@ -107,7 +107,7 @@ public class Knight_Supporter : BaseSubcharacter
                 }
                 else
                 {
-                    iTween.MoveTo(gate, iTween.Hash("position", (gate.transform.position + Vector3.down), "time", 1f, "easetype", iTween.EaseType.linear, "islocal", false));
+                    iTween.MoveTo(gate, iTween.Hash("position", (gate.transform.position + Vector3.down * 3), "time", 1f, "easetype", iTween.EaseType.linear, "islocal", false));
                 }
 
                 yield return new WaitForSeconds(1f);

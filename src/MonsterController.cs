@@ -384,6 +384,7 @@ public class MonsterController : MonoBehaviour
                             if (transform.position.x >= _mons.transform.position.x && _monsterNumber < 3 && _mons != gameObject.transform)
                             {
                                 GameObject _newTrans = new GameObject();
+                                _newTrans.transform.position = _mons.position;
                                 Transform _go = _monsterPool.GetChild(i);
                                 _go.GetComponent<Rigidbody2D>().gravityScale = 0;
                                 float lobTime = 1;
@@ -697,8 +698,8 @@ public class MonsterController : MonoBehaviour
         PlaySound(2);
         PlayAnim("die", false);
         yield return new WaitForSeconds(delayDieTime);
-        gameManager.KillMonster();
         gameManager.AddPoint(point);
+        gameManager.KillMonster();
         Destroy(this.gameObject);
     }
 

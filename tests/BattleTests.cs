@@ -250,6 +250,7 @@ public class BattleEndTests : GameTest
     [Fact]
     public void J31_WavesFollowEachOtherAndTheWinIsSaved()
     {
+        GameUtils.Gold = 0;
         var battle = BattleScene.Open(2);
         battle.Battle();
         var game = battle.game;
@@ -262,6 +263,7 @@ public class BattleEndTests : GameTest
         game.Hit(50);
         ClearWave(battle, 4);
         Assert.True(game.isFinishGame);
+        Assert.Equal(850, game.goldRewarded);
         var save = LevelController.LoadGame();
         Assert.Equal(3, save.CurrentLevel);
         Assert.Equal(2, save.StarDictionary[2]);

@@ -158,6 +158,10 @@ public class CombatTests : GameTest
         EngineHost.Run(7);
         Assert.Equal(72f, burnt.health);
         Assert.Equal(84f, poisoned.health);
+        canon.AddEffect(burnt, Vector3.zero, 10, 2, 10);
+        canon.AddEffect(poisoned, Vector3.zero, 10, 6, 10);
+        EngineHost.Run(1.1f);
+        Assert.Equal((56f, 80f), (burnt.health, poisoned.health));
     }
 
     [Fact]

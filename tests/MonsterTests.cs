@@ -9,7 +9,7 @@ public class MonsterTests : GameTest
     static float Edge(BattleScene b) => b.tower.position.x + 1;
     static float Fill(BattleScene b) => b.game.myHealthBar.fillAmount;
     static MonsterController Orc(BattleScene b) => b.game.spawnerMonster.GetChild(0).GetChild(0).GetComponent<MonsterController>();
-    static MonsterController[] Named(BattleScene b, string name) => b.Live<MonsterController>(name + "(Clone)");
+    static MonsterController[] Named(BattleScene b, string name) => b.Live<MonsterController>(name);
 
     static BattleScene Fight(int level, MonsterController.MovePattern move = 0)
     {
@@ -48,7 +48,7 @@ public class MonsterTests : GameTest
     {
         var b = Fight(10);
         EngineHost.Run(1.9f);
-        Assert.Equal(new[] { "Orc(Clone)" }, b.Monsters().Select(m => m.name));
+        Assert.Equal(new[] { "Orc" }, b.Monsters().Select(m => m.name));
         EngineHost.Run(8.2f);
         Assert.Equal(new[] { 4, 2, 1 }, new[] { "Orc", "OrcArcher", "FlyBat" }.Select(n => Named(b, n).Length));
         Assert.All(Named(b, "Orc"), m => Assert.Equal((new Vector3(8, -2), 1.5f, b.game.monsterPool), (m.transform.position, m.range, m.transform.parent)));
@@ -131,6 +131,18 @@ public class MonsterTests : GameTest
         Assert.True(orcs[0] == null);
         Assert.Equal("250", b.game.pointLabel.text);
         Assert.True(b.game.spawnerMonster.Find("wave1").gameObject.activeSelf);
+
+        b = Fight(9);
+        for (var i = 0; i < 100 && Named(b, "CaveTroll").Length == 0; i++)
+        {
+            foreach (var m in b.Monsters()) m.Hit(1000, 2);
+            EngineHost.Run(0.5f);
+        }
+        var gold = b.game.goldRewarded;
+        Named(b, "CaveTroll")[0].Hit(1000, 2);
+        EngineHost.Run(2.1f);
+        Assert.Contains(Social.ProgressReports, r => r.AchievementId == "ACHIEVEMENT_KILL_CAVE_TROLL_ID");
+        Assert.Equal(gold + 900, b.game.goldRewarded);
     }
 
     [Fact]
@@ -159,6 +171,7 @@ public class MonsterTests : GameTest
         EngineHost.Run(0.6f);
         Assert.All(orcs, m => Assert.Equal(b.game.monsterPool, m.transform.parent));
         Assert.All(orcs.Take(3), m => Assert.Equal(1, m.GetComponent<Rigidbody2D>().gravityScale));
+        Assert.Single(orcs.Take(3).Select(m => m.transform.position.x).Distinct());
     }
 
     [Fact]

@@ -90,8 +90,11 @@ public class SupporterTests : GameTest
         Assert.Equal(battle.game.summonPoint.position, knight.transform.position);
 
         battle = Summon("MainGame_Hell");
+        battle.game._isStartedGame = false; // no later summon
         EngineHost.Run(0.8f);
         Assert.Equal(3f, battle.game.gate.transform.position.y, 3);
+        EngineHost.Run(4);
+        Assert.Equal(0f, battle.game.gate.transform.position.y, 3);
     }
 
     [Fact]
