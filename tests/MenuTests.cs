@@ -68,6 +68,11 @@ public class MenuTests : GameTest
     {
         var start = OpenStart();
         start.OnClickSettingBox(true);
+        start.OnClickBuyInApp();
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.False(Context.InappBox.gameObject.activeSelf);
+        Assert.Same(Object.FindObjectOfType<MapSettingBox>(), BaseBox.currentBaseBox);
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step(2);
         Assert.Null(Object.FindObjectOfType<MapSettingBox>());
