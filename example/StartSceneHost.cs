@@ -38,19 +38,24 @@ public static class StartSceneHost
     }
 
     /// <summary>
-    /// The box prefabs: the waiting overlay, the message box, the in-app box and the settings box.
+    /// The box prefabs: the waiting overlay, the message box, the in-app box and the settings box,
+    /// with the calls that their buttons and sliders are wired to.
     /// </summary>
     public static void RegisterBoxes()
     {
         EngineHost.RegisterPrefab(Boxes + "Waiting", Make.Node("Waiting", null, typeof(Waiting)));
-        EngineHost.RegisterPrefab(Boxes + "InappBox", Make.Node("InappBox", null, typeof(InappBox)));
+        var inapp = Make.Node("InappBox", null, typeof(InappBox));
+        EngineHost.AddPersistentListener(Make.Child<Button>(inapp.transform, "Close").onClick, inapp.GetComponent<InappBox>().OnClickCloseButton);
+        EngineHost.RegisterPrefab(Boxes + "InappBox", inapp);
 
         var confirm = Make.Node("Confirm", null, typeof(Confirm));
+        var close = Make.Child<Button>(confirm.transform, "Close");
+        EngineHost.AddPersistentListener(close.onClick, confirm.GetComponent<Confirm>().OnClickCloseButton);
         confirm.GetComponent<Confirm>()
             .Set("messageText", Make.Child<Text>(confirm.transform, "Message"))
             .Set("yesButton", Make.LabelledButton(confirm.transform, "Yes", out var yes)).Set("yesText", yes)
             .Set("noButton", Make.LabelledButton(confirm.transform, "No", out var no)).Set("noText", no)
-            .Set("closeButton", Make.Node("Close", confirm.transform));
+            .Set("closeButton", close.gameObject);
         EngineHost.RegisterPrefab(Boxes + "Confirm", confirm);
 
         var settings = Make.Node("MapSettingBox", null, typeof(MapSettingBox));
@@ -58,7 +63,9 @@ public static class StartSceneHost
         var soundSlider = Make.Child<Slider>(settings.transform, "Sound");
         musicSlider.minValue = soundSlider.minValue = -80;
         musicSlider.maxValue = soundSlider.maxValue = 0;
-        settings.GetComponent<MapSettingBox>().Set("musicSlider", musicSlider).Set("soundSlider", soundSlider);
+        var box = settings.GetComponent<MapSettingBox>().Set("musicSlider", musicSlider).Set("soundSlider", soundSlider);
+        EngineHost.AddPersistentListener(musicSlider.onValueChanged, box.OnMusicValueChange);
+        EngineHost.AddPersistentListener(soundSlider.onValueChanged, box.OnSoundValueChange);
         EngineHost.RegisterPrefab(Boxes + "MapSettingBox", settings);
     }
 }

@@ -35,8 +35,8 @@ public class MenuTests : GameTest
         Assert.Equal(-10, box.GetComponentInChildren<Slider>().value);
         Assert.Same(box, BaseBox.currentBaseBox);
 
-        box.OnMusicValueChange(-25);
-        box.OnSoundValueChange(-5);
+        box.transform.Find("Music").GetComponent<Slider>().value = -25;
+        box.transform.Find("Sound").GetComponent<Slider>().value = -5;
         Assert.Equal(-80, MusicManager.instance.MusicVolume);
         Assert.Equal(-5, MusicManager.instance.SoundVolume);
 
@@ -112,7 +112,7 @@ public class MenuTests : GameTest
         start.OnClickBuyInApp();
         Assert.True(Context.InappBox.gameObject.activeSelf);
         Assert.False(Context.Waiting.gameObject.activeSelf);
-        Context.InappBox.OnClickCloseButton();
+        Context.InappBox.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
         Assert.False(Context.InappBox.gameObject.activeSelf);
 
         var test = new GameObject("Test").AddComponent<Test>();

@@ -1,5 +1,8 @@
 // Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvents with AddListener,
-// RemoveListener, RemoveAllListeners and Invoke (listeners added at run time).
+// RemoveListener, RemoveAllListeners and Invoke. Persistent calls (wired in the inspector, added
+// by the host through EngineHost.AddPersistentListener) run first, are kept by Instantiate and
+// are left by RemoveAllListeners; listeners added at run time are not copied.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,7 +12,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public abstract class UnityEventBase { }
+    public abstract class UnityEventBase
+    {
+        internal readonly List<Delegate> persistentCalls = new List<Delegate>();
+    }
 
     public class UnityEvent : UnityEventBase
     {
@@ -19,7 +25,7 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke()
         {
-            foreach (var call in calls.ToList()) call();
+            foreach (var call in persistentCalls.Cast<UnityAction>().Concat(calls).ToList()) call();
         }
     }
 
@@ -31,7 +37,7 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0)
         {
-            foreach (var call in calls.ToList()) call(arg0);
+            foreach (var call in persistentCalls.Cast<UnityAction<T0>>().Concat(calls).ToList()) call(arg0);
         }
     }
 }
