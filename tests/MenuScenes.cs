@@ -45,7 +45,8 @@ public static class MenuScenes
         }
         var hint = Make.Child<Image>(canvas.transform, "Hint");
         hint.gameObject.SetActive(false);
-        canvas.AddComponent<LevelController>().Set("currentFlagSprite", new Sprite { name = "CurrentFlag" })
+        // The map's script runs before LevelController's, which focuses the map on a flag.
+        Make.Child<LevelController>(canvas.transform, "Levels").Set("currentFlagSprite", new Sprite { name = "CurrentFlag" })
             .Set("hintImage", hint).Set("levelButtonList", flags).Set("map", map).Set("startSprite", new Sprite { name = "Start" });
         var menu = canvas.AddComponent<MainMenuController>()
             .Set("starText", Make.Child<Text>(canvas.transform, "StarText"))

@@ -154,6 +154,7 @@ public class MenuTests : GameTest
 
         EngineHost.Run(2.1f);
         Assert.Equal(0f, flags[2].transform.localPosition.y, 2);
+        Assert.Equal(-flags[2].transform.localPosition, Object.FindObjectOfType<MapController>().transform.localPosition);
         var hint = Object.FindObjectsOfType<Image>().First(i => i.name == "Hint");
         Assert.True(hint.gameObject.activeSelf);
         Assert.Null(hint.sprite);
