@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         if (Directory.Exists(EngineHost.PersistentDataPath)) Directory.Delete(EngineHost.PersistentDataPath, true);
+        // A fault that the engine logged fails the test, unless the test took it from the log.
+        Assert.Empty(EngineHost.LoggedExceptions);
     }
 
     protected static StartScene OpenStart()

@@ -160,6 +160,15 @@ public class MenuTests : GameTest
         Assert.Null(hint.sprite);
         EngineHost.Run(5.2f);
         Assert.False(hint.gameObject.activeSelf);
+
+        // After the last level: every flag passed, and the drop of a flag past the last fails.
+        LevelController.SaveGame(new MapSaveGame { CurrentLevel = MenuScenes.Flags, StarDictionary = Enumerable.Range(0, MenuScenes.Flags).ToDictionary(i => i, i => 3) });
+        EngineHost.OpenScene("MainMenu");
+        EngineHost.Step();
+        Assert.IsType<System.ArgumentOutOfRangeException>(Assert.Single(EngineHost.LoggedExceptions));
+        EngineHost.LoggedExceptions.Clear();
+        Assert.All(FlagList(), f => Assert.Equal(3, f.transform.Find("Stars").Cast<Transform>().Count(s => s.gameObject.activeInHierarchy)));
+        Assert.Equal("15/15", GameObject.Find("StarText").GetComponent<Text>().text);
     }
 
     [Fact]

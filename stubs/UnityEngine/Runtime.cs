@@ -107,6 +107,7 @@ namespace UnityEngine
         public static void Log(object message) { }
         public static void LogWarning(object message) { }
         public static void LogError(object message) { }
+        public static void LogException(Exception exception) => EngineHost.LoggedExceptions.Add(exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
