@@ -114,6 +114,7 @@ public class Knight_Supporter : BaseSubcharacter
 
                 gameManager.smokeParticle.Stop();
                 gameManager.smokeParticle.gameObject.SetActive(false);
+                _isSummoning = false;
             }
     }
 

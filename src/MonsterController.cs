@@ -174,7 +174,7 @@ public class MonsterController : MonoBehaviour
                         _posY = transform.position.y;
                         _posX = transform.position.x;
                         StopCoroutine("Move");
-                        StartCoroutine(Move());
+                        StartCoroutine("Move");
                     }
                 }
                 else if (_distance >= range && !_isDeath && _isInRange && !_forceMovement)
@@ -313,6 +313,7 @@ public class MonsterController : MonoBehaviour
                 case SkillType.None:
                     break;
                 case SkillType.Throwing:
+                    if (_currentTartget == null) break;
                     PlayAnim(_animNames[_rdSkill], false);
                     GameObject newBomb = (GameObject)Instantiate(bomb);
                     if(pointBomb != null)
@@ -414,7 +415,7 @@ public class MonsterController : MonoBehaviour
                         Projectile _projectileScript = _tree.GetComponent<Projectile>();
                         _projectileScript._damage = Damge();
                         Vector3 _dir = new Vector3();
-                        if (_projectileScript.core != null && _projectileScript.core.GetComponent<ProjectileDetectCollision>() != null)
+                        if (_projectileScript.core != null && _projectileScript.core.GetComponent<ProjectileDetectCollision>() != null && _currentTartget != null)
                         {
                             _dir = (_currentTartget.position - _tree.transform.position).normalized;
 
@@ -526,10 +527,10 @@ public class MonsterController : MonoBehaviour
             _ice.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
             _ice.transform.position = _sup.transform.parent.FindChild("EffectPoint").position;
             _ice.SetActive(true);
-            Destroy(_ice, 4);
+            Destroy(_ice, _time);
         }
         gameManager.Hit(Damge());
-        yield return new WaitForSeconds(4);
+        yield return new WaitForSeconds(_time);
         foreach(BaseSubcharacter _sup in gameManager.supporterArrays)
         {
             _sup.Stun(false);
@@ -555,7 +556,8 @@ public class MonsterController : MonoBehaviour
                     {
                         _mo.health = _mo.maxHealth;
                     }
-                    _mo.StartCoroutine(_mo.FadeHealthBar(_mo.health));
+                    _mo.StopCoroutine("FadeHealthBar");
+                    _mo.StartCoroutine("FadeHealthBar", _mo.health);
                 }
             }
             yield return new WaitForSeconds(1);
@@ -641,7 +643,7 @@ public class MonsterController : MonoBehaviour
                 {
                     Debug.Log("While move normal");
                     StopCoroutine("RandomAttack");
-                    StartCoroutine(RandomAttack());
+                    StartCoroutine("RandomAttack");
                     yield return new WaitForSeconds(cooldown + delayAttackTime);
                 }
                 break;
@@ -661,7 +663,7 @@ public class MonsterController : MonoBehaviour
                     if (!_isDeath)
                     {
                         StopCoroutine("RandomAttack");
-                        StartCoroutine(RandomAttack());
+                        StartCoroutine("RandomAttack");
                         yield return new WaitForSeconds(cooldown + delayAttackTime);
                     }
                 }
@@ -672,7 +674,7 @@ public class MonsterController : MonoBehaviour
                     _forceMovement = true;
                     _isInRange = false;
                     StopCoroutine("RandomAttack");
-                    StartCoroutine(RandomAttack());
+                    StartCoroutine("RandomAttack");
                     movey = 5;
                     GetComponent<Rigidbody2D>().velocity = new Vector2(movex * Speed, Speed * 5);
                 }
@@ -682,7 +684,7 @@ public class MonsterController : MonoBehaviour
                 {
                     Debug.Log("While move Flash");
                     StopCoroutine("RandomAttack");
-                    StartCoroutine(RandomAttack());
+                    StartCoroutine("RandomAttack");
                     yield return new WaitForSeconds(cooldown);
                 }
                 break;
@@ -756,7 +758,7 @@ public class MonsterController : MonoBehaviour
                 health = 0;
             }
             StopCoroutine("FadeHealthBar");
-            StartCoroutine(FadeHealthBar(health));
+            StartCoroutine("FadeHealthBar", health);
             if (health <= 0 && !_isDeath)
             {
                 _isDeath = true;
@@ -892,7 +894,7 @@ public class MonsterController : MonoBehaviour
                 }
             });
         }
-        StopCoroutine("Attack");
+        StopCoroutine("RandomAttack");
         StopCoroutine("Move");
         _isInRange = true;
         _forceMovement = true;

@@ -47,7 +47,7 @@ public class Projectile : MonoBehaviour
 	public float CaculaDamage() {
 		float _result = 0;
 		int _random = Random.Range(0, 100);
-		if (_random <= critChance) {
+		if (_random < critChance) {
 			_result = (int)(2 * _damage);
 		} else {
 			_result = _damage;

@@ -62,7 +62,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 	{
 		float _result = 0;
 		int _random = Random.Range(0, 100);
-		if (_random <= _critChance)
+		if (_random < _critChance)
 		{
 			_result = (int)(1.5f * _damage);
 		}
@@ -109,8 +109,8 @@ public class ProjectileDetectCollision : MonoBehaviour
 										distance = distanceTemp;
 										target = countTarget;
 									}
-									countTarget++;
 								}
+								countTarget++;
 							}
 							foreach (Collider2D _col in _colliders) {
 								if (_col.GetComponent<MonsterController>() != null) {

@@ -62,10 +62,10 @@ public class Revenant_Supporter : BaseSubcharacter {
                         _proj.SetInfo(damage, critChance, 1, 0);
                         _proj.targetPosition = _position;
                         Vector3 _direction = (_proj.targetPosition - transform.position).normalized;
-                        // Vector3.Angle is unsigned (0 to 180), so a target 45 degrees above or
-                        // below both give a hand rotation of -45.
+                        // Vector3.Angle is unsigned (0 to 180): the sign of the direction's y turns
+                        // the hand up for a target above and down for one below.
                         var _angle = Vector3.Angle(Vector3.right, _direction);
-                        hand.eulerAngles = new Vector3(0, 0, _angle * -1);
+                        hand.eulerAngles = new Vector3(0, 0, _angle * (_direction.y > 0 ? 1 : -1));
                         // The projectile stays inactive until the attack animation has played for
                         // this delay.
                         yield return new WaitForSeconds(delayForAnim + 0.1f);

@@ -53,7 +53,8 @@ public class Small_Knight_Supporter : BaseSubcharacter
                     // Kinematic so collisions no longer move the body while it fights.
                     GetComponent<Rigidbody2D>().isKinematic = true;
                     _isInRange = true;
-                    StartCoroutine(Attack());
+                    StopCoroutine("Attack");
+                    StartCoroutine("Attack");
                 }
             }
             else

@@ -82,6 +82,11 @@ public class MonsterTests : GameTest
         EngineHost.Run(0.3f);
         Assert.Equal(25f, knight.health);
         Assert.Equal(0.95f, Fill(b));
+        var dying = Add(b, 1); // killed while its blow waits out the attack delay
+        EngineHost.Step(2);
+        dying.Hit(1000, 2);
+        EngineHost.Run(0.5f);
+        Assert.Equal(0.95f, Fill(b));
     }
 
     [Fact]
@@ -212,16 +217,16 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J26_FrostHungerStunsSupportersForFourSecondsAndHitsTheTower()
+    public void J26_FrostHungerStunsSupportersForTenSecondsAndHitsTheTower()
     {
         var b = Quiet("Revenant");
-        Add(b, 8, Skill.FrostHunger);
+        Add(b, 8, Skill.FrostHunger).cooldown = 20;
         EngineHost.Run(1.1f);
         var arrows = b.Live<Projectile>("Arrow(Clone)").Length;
         Assert.Equal(0.95f, Fill(b));
         var ice = b.Live<Transform>("IceBlast(Clone)").Single();
         Assert.Equal(b.game.supporterArrays[0].transform.parent.Find("EffectPoint").position, ice.position);
-        EngineHost.Run(3.8f);
+        EngineHost.Run(9.8f);
         Assert.Equal(arrows, b.Live<Projectile>("Arrow(Clone)").Length);
         EngineHost.Run(0.5f);
         Assert.True(b.Live<Projectile>("Arrow(Clone)").Length > arrows);

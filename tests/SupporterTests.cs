@@ -118,6 +118,11 @@ public class SupporterTests : GameTest
         Assert.Equal(70f, boss.health);
         EngineHost.Run(1f);
         Assert.Equal(40f, boss.health);
+        knight.transform.position = new Vector3(-0.2f, -2); // out of reach and back: one attack loop
+        EngineHost.Step();
+        knight.transform.position = new Vector3(0, -2);
+        EngineHost.Run(1f);
+        Assert.Equal(10f, boss.health);
 
         knight.Hit(10);
         EngineHost.Run(0.6f);

@@ -158,9 +158,11 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
-        /// <summary>Stops only the coroutines started with that name, as in Unity; the scripts start
-        /// none by name, so there is none to stop.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>Starts the coroutine method of that name, with its one argument if it takes one.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null) =>
+            EngineHost.StartCoroutine(this, EngineHost.Invoke(this, methodName, value) as IEnumerator, methodName);
+        /// <summary>Stops only the coroutines started with that name, as in Unity.</summary>
+        public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName);
     }
 
     public class ScriptableObject : Object
@@ -171,6 +173,7 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
+        internal string name;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float resumeAt;
         internal Coroutine waitingFor;
