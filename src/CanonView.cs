@@ -79,9 +79,9 @@ public class CanonView : MonoBehaviour
             grayScaleValue = 0f;
         }
 
-        // Completing earlier tweens under ID first keeps overlapping selections from leaving the
-        // preview mid-fade.
-        DOTween.Kill(ID, true);
+        // Killing earlier tweens under ID first, without completing them, keeps an earlier
+        // selection's fade from running against this one.
+        DOTween.Kill(ID);
         previewImage.material.SetFloat("_Value2", 0f);
         // Fades _Value2 up to 0.9, swaps sprite and grey level while obscured, then fades back to
         // 0.

@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour
     }
     private void Update()
     {
-        if (Input.GetKey(KeyCode.Escape) || Input.GetKey(KeyCode.Home))
+        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Home))
         {
             OnClickPause();
         }
@@ -180,8 +180,8 @@ public class GameManager : MonoBehaviour
 
     private void OnApplicationPause(bool pauseStatus)
     {
-        OnClickPause();
         isPaused = pauseStatus;
+        OnClickPause();
     }
 
     #endregion
@@ -788,7 +788,7 @@ public class GameManager : MonoBehaviour
                 if (!string.IsNullOrEmpty(s))
                 {
                     string[] monsterInWaveInfo = s.Split('/');
-                    if (monsterInWaveInfo.Length >= 3)
+                    if (monsterInWaveInfo.Length >= 4)
                     {
                         var tmp = Instantiate(Resources.Load("Monster/" + monsterInWaveInfo[0].Trim(charsToTrim))) as GameObject;
                         tmp.transform.parent = spawnerMonster;
@@ -823,7 +823,7 @@ public class GameManager : MonoBehaviour
                     if (!string.IsNullOrEmpty(s))
                     {
                         string[] monsterInWaveInfo = s.Split('/');
-                        if (monsterInWaveInfo.Length >= 3)
+                        if (monsterInWaveInfo.Length >= 4)
                         {
                             _milestoneMonster += int.Parse(monsterInWaveInfo[3].Trim(charsToTrim));
                         }
@@ -926,8 +926,8 @@ public class GameManager : MonoBehaviour
                                                                       if (success
                                                                           && PlayerPrefs.GetInt("ACHIEVEMENT_GOLD_1_ID", 0) == 0)
                                                                       {
-                                                                          AddPoint(500);
                                                                           PlayerPrefs.SetInt("ACHIEVEMENT_GOLD_1_ID", 1);
+                                                                          AddPoint(500);
                                                                       }
                                                                   });
             }
@@ -938,8 +938,8 @@ public class GameManager : MonoBehaviour
                                                                       if (success
                                                                           && PlayerPrefs.GetInt("ACHIEVEMENT_GOLD_2_ID", 0) == 0)
                                                                       {
-                                                                          AddPoint(8000);
                                                                           PlayerPrefs.SetInt("ACHIEVEMENT_GOLD_2_ID", 1);
+                                                                          AddPoint(8000);
                                                                       }
                                                                   });
             }
@@ -950,8 +950,8 @@ public class GameManager : MonoBehaviour
                                                                       if (success
                                                                           && PlayerPrefs.GetInt("ACHIEVEMENT_GOLD_3_ID", 0) == 0)
                                                                       {
-                                                                          AddPoint(96000);
                                                                           PlayerPrefs.SetInt("ACHIEVEMENT_GOLD_3_ID", 1);
+                                                                          AddPoint(96000);
                                                                       }
                                                                   });
             }
@@ -1187,7 +1187,7 @@ public class GameManager : MonoBehaviour
             }
             cannonBulletLabel[currentCanonIndex].transform.parent.parent.GetComponent<Image>().color = Color.white;
             currentCanonIndex = _index;
-            cannonBulletLabel[_index].transform.parent.parent.GetComponent<Image>().color = new Color(255, 237, 0, 255);
+            cannonBulletLabel[_index].transform.parent.parent.GetComponent<Image>().color = new Color32(255, 237, 0, 255);
             GameObject _canon = Instantiate(Resources.Load("Canons/" + _canonName)) as GameObject;
             Analytics.LogGun(_canonName);
             _canon.transform.SetParent(canonKeeper);

@@ -92,9 +92,9 @@ public class MapController : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     private void MoveDelta(Vector3 delta)
     {
         var rectTransform = this.rectTransform;
-        // Scaling by canvas height / 480 keeps panning in step with the finger at any zoom, e.g.
-        // height 900 moves 1.875 units per pixel.
-        rectTransform.localPosition += delta * canvas.rect.height / MIN_SIZE;
+        // Scaling by canvas height / screen height keeps panning in step with the finger at any
+        // zoom, e.g. a canvas 900 high on a 480-pixel screen moves 1.875 units per pixel.
+        rectTransform.localPosition += delta * canvas.rect.height / Screen.height;
     }
 
     private void ClampPosition()

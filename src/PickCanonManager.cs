@@ -57,7 +57,7 @@ public class PickCanonManager : MonoBehaviour
 
 					if (GameManager.Level == 2) {
 						int _firstTimePick = PlayerPrefs.GetInt("FirstTimePickedCannon", 0);
-						if (_firstTimePick == 0) {
+						if (_firstTimePick == 0 && _index == 0) {
 							GameObject _hand = Instantiate(Resources.Load("Hand")) as GameObject;
 							_hand.transform.SetParent(gameManagerScript.pausePanel.transform.parent);
 							_hand.transform.SetAsLastSibling();

@@ -76,17 +76,17 @@ public class SupporterView : MonoBehaviour
             grayScaleValue = 0;
         }
 
-        // Completing earlier tweens under ID first keeps overlapping selections from leaving the
-        // preview mid-fade.
-        DOTween.Kill(ID, true);
+        // Killing earlier tweens under ID first, without completing them, keeps an earlier
+        // selection's fade from running against this one.
+        DOTween.Kill(ID);
         // Fades _WhiteAmount up to 0.7, swaps sprite and material while obscured, then fades back
         // to 0.
         DoVanishAnimate(0f, 0.7f, _animateDuration).OnComplete(() =>
         {
             // A sprite and a material named after dataName must both exist under this Resources
             // path.
-            previewImage.sprite = Resources.Load<Sprite>("ModelData\\Supporter\\Effect\\" + _supporterData.dataName);
-            previewImage.material = Resources.Load<Material>("ModelData\\Supporter\\Effect\\" + _supporterData.dataName);
+            previewImage.sprite = Resources.Load<Sprite>("ModelData/Supporter/Effect/" + _supporterData.dataName);
+            previewImage.material = Resources.Load<Material>("ModelData/Supporter/Effect/" + _supporterData.dataName);
 
             // 1 greys out a locked supporter, 0 shows it in colour.
             previewImage.material.SetFloat("_EffectAmount", grayScaleValue);

@@ -125,9 +125,9 @@ public class UnityAdsRewardVideos : MonoBehaviour
     {
         int _count = 0;
 
-        // Loops without limit until initialized; readiness is polled only while fewer than 4
-        // half-second waits have passed in total, so about 2 s at most once initialized.
-        while (!Advertisement.isInitialized || (!Advertisement.IsReady() && _count < 4))
+        // Polls for initialization and readiness while fewer than 4 half-second waits have passed,
+        // so about 2 s at most.
+        while ((!Advertisement.isInitialized || !Advertisement.IsReady()) && _count < 4)
         {
             yield return new WaitForSeconds(0.5f);
             _count++;

@@ -28,6 +28,13 @@ public class BattleTests : GameTest
         Assert.Equal("Battle", game.GetComponent<AudioSource>().clip.name);
         Assert.False(MusicManager.instance.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(1, Singleton<AdmobManager>.Instance.InterstitialRequests);
+
+        // An entry with three fields (no count) makes no spawner and adds nothing to the wave.
+        var file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "LevelData", "level50.txt");
+        System.IO.File.WriteAllText(file, "START\nOrc/0/3|Orc/0/3/2\nEND\n");
+        try { battle = BattleScene.Open(50); } finally { System.IO.File.Delete(file); }
+        battle.Battle();
+        Assert.True(Assert.Single(battle.game.spawnerMonster.Cast<Transform>()).gameObject.activeSelf);
     }
 }
 
@@ -187,7 +194,7 @@ public class BattleFlowTests : GameTest
         Assert.Equal(1, game.currentCanonIndex);
         Assert.Equal("IceCannon(Clone)", game.canonKeeper.GetComponentInChildren<CanonController>().transform.parent.name);
         Assert.Equal(Color.white, battle.pick.pickedSlot[0].GetComponent<Image>().color);
-        Assert.Equal(new Color(255, 237, 0, 255), battle.pick.pickedSlot[1].GetComponent<Image>().color);
+        Assert.Equal((Color)new Color32(255, 237, 0, 255), battle.pick.pickedSlot[1].GetComponent<Image>().color);
     }
 }
 
@@ -361,11 +368,14 @@ public class BattleEndTests : GameTest
     {
         GameUtils.Gold = 9000;
         var battle = BattleScene.Open(2);
+        var ads = battle.game.unityAdsManager;
+        ads.OnClickShow(); // before the battle asks for ads: never initialized
+        EngineHost.Run(2.1f);
+        Assert.Equal("Network Error !", ads._loadingAdsPanel.GetChild(0).GetComponent<Text>().text);
         battle.Battle();
         battle.game.AddPoint(1000);
         battle.game.Win();
         EngineHost.Run(2.1f);
-        var ads = battle.game.unityAdsManager;
         ads.OnClickShow();
         EngineHost.Step();
         Assert.Equal(10000 + 1000 + 500, GameUtils.Gold);

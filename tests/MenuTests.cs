@@ -187,6 +187,9 @@ public class MenuTests : GameTest
         OpenMenu();
         EngineHost.Run(1f);
         var map = Object.FindObjectOfType<MapController>();
+        var x = map.transform.localPosition.x;
+        map.OnDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(-90, 0) });
+        Assert.Equal(x - 60, map.transform.localPosition.x, 1); // 90 of 720 pixels: 60 of a canvas 480 high
         var data = new PointerEventData(EventSystem.current) { delta = new Vector2(-2000, 0) };
         map.OnBeginDrag(data);
         map.OnDrag(data);
