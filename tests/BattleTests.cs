@@ -6,7 +6,7 @@ using Xunit;
 public class BattleTests : GameTest
 {
     [Fact]
-    public void J18_LevelStartReadsTheWavesAndMakesTheirSpawners()
+    public void LevelStartReadsTheWavesAndMakesTheirSpawners()
     {
         var battle = BattleScene.Open(9);
         var game = battle.game;
@@ -43,7 +43,7 @@ public class BattleFlowTests : GameTest
     private static Text SlotLabel(BattleScene battle, int slot) => battle.game.cannonBulletLabel[slot];
 
     [Fact]
-    public void J19_PickCannonsIntoFreeSlotsRemoveAndBattle()
+    public void PickCannonsIntoFreeSlotsRemoveAndBattle()
     {
         BattleScene.Unlock("Ice Cannon");
         BattleScene.Unlock("Fire Cannon");
@@ -79,7 +79,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J20_BattleStartPlacesGuideSupportersSteelCannonAndFirstWave()
+    public void BattleStartPlacesGuideSupportersSteelCannonAndFirstWave()
     {
         BattleScene.Unlock("Revenant", "SUPPORTER");
         var battle = BattleScene.Open(3);
@@ -104,7 +104,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J21_HoldSwingsReleaseFiresWithAmmoReloadAndGuide()
+    public void HoldSwingsReleaseFiresWithAmmoReloadAndGuide()
     {
         BattleScene.Unlock("Ice Cannon");
         BattleScene.Unlock("Triple Cannon");
@@ -147,7 +147,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J21_TheSunrayDeviceSlidesInAndFiresItsVolleyAtTheHitPoint()
+    public void TheSunrayDeviceSlidesInAndFiresItsVolleyAtTheHitPoint()
     {
         BattleScene.Unlock("Sunray Cannon");
         var battle = BattleScene.Open(7);
@@ -175,7 +175,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J22_ChangeCanonBySlot()
+    public void ChangeCanonBySlot()
     {
         BattleScene.Unlock("Ice Cannon");
         var battle = BattleScene.Open(6);
@@ -209,7 +209,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J30_ItemsDropAndAreTappedForAmmoGoldOrHealth()
+    public void ItemsDropAndAreTappedForAmmoGoldOrHealth()
     {
         BattleScene.Unlock("Ice Cannon");
         var battle = BattleScene.Open(3);
@@ -255,7 +255,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J31_WavesFollowEachOtherAndTheWinIsSaved()
+    public void WavesFollowEachOtherAndTheWinIsSaved()
     {
         GameUtils.Gold = 0;
         var battle = BattleScene.Open(2);
@@ -288,7 +288,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J31_UnlockLevelsShowTheUnlockAndTheLastLevelTheEndPanel()
+    public void UnlockLevelsShowTheUnlockAndTheLastLevelTheEndPanel()
     {
         var battle = BattleScene.Open(0);
         battle.Battle();
@@ -310,7 +310,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J32_TowerHitsLowerHealthUntilTheGameIsLost()
+    public void TowerHitsLowerHealthUntilTheGameIsLost()
     {
         var battle = BattleScene.Open(1);
         battle.Battle();
@@ -336,7 +336,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J33_ResultButtonsLoadTheNextLevelRestartOrTheMenu()
+    public void ResultButtonsLoadTheNextLevelRestartOrTheMenu()
     {
         MenuScenes.Register();
         var battle = BattleScene.Open(14);
@@ -364,7 +364,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J34_ARewardedVideoDoublesTheGold()
+    public void ARewardedVideoDoublesTheGold()
     {
         GameUtils.Gold = 9000;
         var battle = BattleScene.Open(2);
@@ -388,7 +388,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J35_PauseStopsTimeAndResumeRestartsIt()
+    public void PauseStopsTimeAndResumeRestartsIt()
     {
         var battle = BattleScene.Open(1);
         battle.Battle();
@@ -420,7 +420,7 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void J36_NextWaveButtonAndHidingAWavesSpawner()
+    public void NextWaveButtonAndHidingAWavesSpawner()
     {
         var battle = BattleScene.Open(5);
         battle.Battle();

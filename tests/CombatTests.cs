@@ -45,7 +45,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J23_ShotExplodesAndHitsMonstersInItsAreaThroughResistance()
+    public void ShotExplodesAndHitsMonstersInItsAreaThroughResistance()
     {
         var b = Fight();
         var orc = Assert.Single(b.Monsters());
@@ -63,7 +63,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J23_CritDoublesOnTheShotAndIsHalfMoreOnTheCoreThroughArmourOrAsTrueDamage()
+    public void CritDoublesOnTheShotAndIsHalfMoreOnTheCoreThroughArmourOrAsTrueDamage()
     {
         var b = Fight();
         var m = Mon(b, 2);
@@ -78,7 +78,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J23_AreaShotWithoutEffectHitsTheNearestFullAndTheRestHalf()
+    public void AreaShotWithoutEffectHitsTheNearestFullAndTheRestHalf()
     {
         var b = Fight("Triple Cannon");
         var a = Mon(b, 2);
@@ -89,7 +89,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J23_MonsterShotsHitTheTowerAndItsUnitsAndLieSpent_DeleBulletGoesOnFirstHit()
+    public void MonsterShotsHitTheTowerAndItsUnitsAndLieSpent_DeleBulletGoesOnFirstHit()
     {
         var b = Fight();
         ProjectileDetectCollision Bomb()
@@ -123,7 +123,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J24_IceShotHitsMagicallySlowsAndTintsForThreeSeconds()
+    public void IceShotHitsMagicallySlowsAndTintsForThreeSeconds()
     {
         var b = Fight("Ice Cannon");
         var m = Mon(b, 2);
@@ -142,7 +142,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J24_BurnTicksThreeTimesAndToxicFour()
+    public void BurnTicksThreeTimesAndToxicFour()
     {
         var b = Fight();
         var canon = Canon(b);
@@ -165,7 +165,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J24_MagnetPullsToTheHitPointBeyondTwoAndAHalfUnitsButNotBosses()
+    public void MagnetPullsToTheHitPointBeyondTwoAndAHalfUnitsButNotBosses()
     {
         var b = Fight();
         var canon = Canon(b);
@@ -185,7 +185,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J24_NuclearShotDarkensHoldsThenShakesAndDealsTrueDamage()
+    public void NuclearShotDarkensHoldsThenShakesAndDealsTrueDamage()
     {
         var b = Fight("Nuclear Cannon");
         var m = Mon(b, 2);
@@ -208,7 +208,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J24_RollingShotLandsTwiceAndItsLandingEffectReachesAMonster()
+    public void RollingShotLandsTwiceAndItsLandingEffectReachesAMonster()
     {
         var b = Fight("Rolling Cannon");
         var under = Mon(b, 0.5f);

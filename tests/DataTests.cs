@@ -13,7 +13,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void J41_UpgradeWalksTheLevelsUnderItsKindsKey()
+    public void UpgradeWalksTheLevelsUnderItsKindsKey()
     {
         var canon = Canon("Ice Cannon", 100, 200);
         var supporter = ScriptableObject.CreateInstance<SupporterData>();
@@ -36,7 +36,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void J41_StartingValueUnlocksTheFirstLevel()
+    public void StartingValueUnlocksTheFirstLevel()
     {
         var canon = Canon("Steel Cannon", 0, 300);
         canon.StartingValue = 0;
@@ -45,7 +45,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void J42_AchievementProgressClaimAndPresentItem()
+    public void AchievementProgressClaimAndPresentItem()
     {
         var achievement = ScriptableObject.CreateInstance<Achievement>();
         var group = new AchievementGroup { groupName = "Kill" };
@@ -73,7 +73,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void J43_MapProgressIsSavedAndLoaded()
+    public void MapProgressIsSavedAndLoaded()
     {
         Assert.False(LevelController.CheckSaveGame());
         var fresh = LevelController.LoadGame();
@@ -89,7 +89,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void J44_GoldDiamondsAndDamageRolls()
+    public void GoldDiamondsAndDamageRolls()
     {
         Assert.Equal(969696969, GameUtils.Gold);
         GameUtils.Gold = 120;

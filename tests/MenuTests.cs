@@ -22,7 +22,7 @@ public class MenuTests : GameTest
         .Select(t => t.GetComponent<FlagButton>()).Where(f => f != null).ToArray();
 
     [Fact]
-    public void J3_SettingsBoxStartsAtTheVolumesAndSetsThem()
+    public void SettingsBoxStartsAtTheVolumesAndSetsThem()
     {
         var start = OpenStart();
         MusicManager.instance.MusicVolume = -10;
@@ -51,7 +51,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J4_AchievementAndLeaderboardButtonsOpenTheScreens()
+    public void AchievementAndLeaderboardButtonsOpenTheScreens()
     {
         var start = OpenStart();
         start.OnClickAchivement(false);
@@ -64,7 +64,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J5_BackKeyClosesTheBoxFirstThenRunsTheScenesBackAction()
+    public void BackKeyClosesTheBoxFirstThenRunsTheScenesBackAction()
     {
         var start = OpenStart();
         start.OnClickSettingBox(true);
@@ -106,7 +106,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J6_InAppBoxTestButtonsAndNotEnoughGold()
+    public void InAppBoxTestButtonsAndNotEnoughGold()
     {
         var start = OpenStart();
         start.OnClickBuyInApp();
@@ -131,7 +131,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J7_FirstScreenPlayLoadsSelectLevel()
+    public void FirstScreenPlayLoadsSelectLevel()
     {
         new GameObject("First").AddComponent<FirstScreenController>().OnClickPlay();
         EngineHost.Step();
@@ -139,7 +139,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J8_MapShowsSavedProgress()
+    public void MapShowsSavedProgress()
     {
         OpenMenu(new MapSaveGame { CurrentLevel = 2, StarDictionary = new Dictionary<int, int> { [0] = 3, [1] = 2 } });
         var flags = FlagList();
@@ -172,7 +172,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J8_WithoutASaveTheHintPulsesForeverWithTheStartSprite()
+    public void WithoutASaveTheHintPulsesForeverWithTheStartSprite()
     {
         OpenMenu();
         Assert.Equal(new[] { true, false, false, false, false }, FlagList().Select(f => f.gameObject.activeSelf));
@@ -182,7 +182,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J9_DragPansWithinBoundsAndPinchZoomsTheCamera()
+    public void DragPansWithinBoundsAndPinchZoomsTheCamera()
     {
         OpenMenu();
         EngineHost.Run(1f);
@@ -214,7 +214,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J10_AFlagLoadsItsLevelSceneAfterTheFade()
+    public void AFlagLoadsItsLevelSceneAfterTheFade()
     {
         OpenMenu(new MapSaveGame { CurrentLevel = 4, StarDictionary = new Dictionary<int, int>() });
         var flags = FlagList();
@@ -236,7 +236,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J11_ShopAndCatalogueButtonsAndTheMapFade()
+    public void ShopAndCatalogueButtonsAndTheMapFade()
     {
         var menu = OpenMenu();
         var aberration = Object.FindObjectOfType<MapAberration>();
@@ -254,7 +254,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J12_LoadingShowsATipFadesAndActivatesTheTarget()
+    public void LoadingShowsATipFadesAndActivatesTheTarget()
     {
         MenuScenes.Register();
         LoadingScene.LoadScene("MainGame");
@@ -272,7 +272,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J17_CataloguePagesDetailAndBack()
+    public void CataloguePagesDetailAndBack()
     {
         var monsters = Enumerable.Range(0, 7).Select(i => MenuScenes.Monster("M" + i, i == 6)).ToArray();
         var view = MenuScenes.Category(monsters);

@@ -44,7 +44,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J25_SpawnersReleaseTheirCountAfterTheirDelayEveryCooldown()
+    public void SpawnersReleaseTheirCountAfterTheirDelayEveryCooldown()
     {
         var b = Fight(10);
         EngineHost.Run(1.9f);
@@ -59,7 +59,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J25_MonstersWalkUntilInRangeOfTheTowerThenBombHitOrHitTheKnightInFront()
+    public void MonstersWalkUntilInRangeOfTheTowerThenBombHitOrHitTheKnightInFront()
     {
         var b = Fight(5);
         EngineHost.Run(2.1f);
@@ -90,7 +90,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J25_FlashMonstersBlinkLeftUntilInRange()
+    public void FlashMonstersBlinkLeftUntilInRange()
     {
         var b = Fight(0, MonsterController.MovePattern.Flash);
         EngineHost.Run(0.5f);
@@ -104,7 +104,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J25_HitsShowLabelAndBarDeathPaysAndDropsAndLeavingTheMapCounts()
+    public void HitsShowLabelAndBarDeathPaysAndDropsAndLeavingTheMapCounts()
     {
         GameUtils.Gold = 0;
         var b = Fight(0);
@@ -151,7 +151,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J26_RoarMakesEveryMonsterStrongerAndFasterForFourSeconds()
+    public void RoarMakesEveryMonsterStrongerAndFasterForFourSeconds()
     {
         var b = Quiet();
         var orc = Add(b, 9);
@@ -164,7 +164,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J26_TossThrowsUpToThreeMonstersBehindItAtTheTower()
+    public void TossThrowsUpToThreeMonstersBehindItAtTheTower()
     {
         var b = Quiet();
         Add(b, 4, Skill.Toss);
@@ -180,7 +180,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J26_ShieldRisesAndFlareHealsMonstersNearby()
+    public void ShieldRisesAndFlareHealsMonstersNearby()
     {
         var b = Quiet();
         var shield = Add(b, 8, Skill.Shield).transform.Find("Shield");
@@ -200,7 +200,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J26_ThrowingAndBulletFireTheBossBombAtTheTower()
+    public void ThrowingAndBulletFireTheBossBombAtTheTower()
     {
         var b = Quiet();
         var thrower = Add(b, 2, Skill.Throwing);
@@ -217,7 +217,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J26_FrostHungerStunsSupportersForTenSecondsAndHitsTheTower()
+    public void FrostHungerStunsSupportersForTenSecondsAndHitsTheTower()
     {
         var b = Quiet("Revenant");
         Add(b, 8, Skill.FrostHunger).cooldown = 20;

@@ -6,7 +6,7 @@ using Xunit;
 public class SceneryTests : GameTest
 {
     [Fact]
-    public void J37_ACloudDriftsInEveryEightSeconds()
+    public void ACloudDriftsInEveryEightSeconds()
     {
         var cloud = EngineHost.MakePrefab(Make.Node("Cloud", null, typeof(SpriteRenderer), typeof(Rigidbody2D)));
         cloud.GetComponent<SpriteRenderer>().enabled = false;
@@ -32,7 +32,7 @@ public class SceneryTests : GameTest
     }
 
     [Fact]
-    public void J38_TheFirstMonstersHandShowsOnceHoversOverItAndGoesOnTap()
+    public void TheFirstMonstersHandShowsOnceHoversOverItAndGoesOnTap()
     {
         TutoriolHand Hand() => Object.FindObjectsOfType<TutoriolHand>().SingleOrDefault(h => h.key == "FirstKilled");
         var battle = BattleScene.Open(3);
@@ -64,7 +64,7 @@ public class SceneryTests : GameTest
     }
 
     [Fact]
-    public void J39_TheWhaleHidesWaitsAndDivesAgainAtAStoredPlace()
+    public void TheWhaleHidesWaitsAndDivesAgainAtAStoredPlace()
     {
         var go = Make.Node("Whale", null, typeof(Image), typeof(Animator), typeof(Whale));
         var image = go.GetComponent<Image>();
@@ -90,7 +90,7 @@ public class SceneryTests : GameTest
     }
 
     [Fact]
-    public void J40_TheImageEffectBlitsThroughItsMaterialAndTheAberrationFades()
+    public void TheImageEffectBlitsThroughItsMaterialAndTheAberrationFades()
     {
         var go = Make.Node("Camera", null, typeof(Camera), typeof(CustomImageEffect), typeof(MapAberration)).Activate();
         var camera = go.GetComponent<Camera>();

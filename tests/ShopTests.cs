@@ -84,7 +84,7 @@ public class ShopTests : GameTest
     private static string Message => Context.Confirm.gameObject.activeSelf ? Text(Context.Confirm, "Message") : null;
 
     [Fact]
-    public void J13_BrowseTabsStatsLockedAndMaxed()
+    public void BrowseTabsStatsLockedAndMaxed()
     {
         var view = Open();
         var canon = view.canonView;
@@ -115,7 +115,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J14_UnlockAndUpgradeWithGoldNotEnoughAndMaxed()
+    public void UnlockAndUpgradeWithGoldNotEnoughAndMaxed()
     {
         GameUtils.Gold = 100;
         var view = Open();
@@ -156,7 +156,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J15_TutorialBoxOnceCostUpgradeAndBack()
+    public void TutorialBoxOnceCostUpgradeAndBack()
     {
         GameUtils.Gold = 100;
         UpgradeShopView.isShowTutorial = true;
@@ -182,7 +182,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J16_BackToTheMenuOrTheLevel()
+    public void BackToTheMenuOrTheLevel()
     {
         Open().OnClickBackButton();
         Assert.True(Context.Waiting.gameObject.activeSelf);

@@ -4,7 +4,7 @@ using Xunit;
 public class SpineTests
 {
     [Fact]
-    public void J45_RotateAndScaleTimelinesPoseTheBones()
+    public void RotateAndScaleTimelinesPoseTheBones()
     {
         var arm = new Bone(new BoneData("arm") { Rotation = 10 });
         var body = new Bone(new BoneData("body") { ScaleX = 2 });

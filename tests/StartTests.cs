@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void J1_StartSetsUpContextPlaysTheThemeAndShowsGold()
+    public void StartSetsUpContextPlaysTheThemeAndShowsGold()
     {
         GameUtils.Gold = 1234;
         OpenStart();
@@ -27,7 +27,7 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void J2_PlayShowsWaitingAndLoadsMainMenu()
+    public void PlayShowsWaitingAndLoadsMainMenu()
     {
         OpenStart().OnClickPlayButton();
         Assert.True(Context.Waiting.gameObject.activeSelf);

@@ -17,7 +17,7 @@ public class SupporterTests : GameTest
     private static Vector2 Aim(Vector3 target, Component from, float force) => (Vector2)(target - from.transform.position).normalized * force * Time.fixedDeltaTime;
 
     [Fact]
-    public void J27_RevenantShootsItsTurnAtTheNearestMonsterAfterItsCooldown()
+    public void RevenantShootsItsTurnAtTheNearestMonsterAfterItsCooldown()
     {
         var battle = Battle("Revenant");
         var revenant = battle.game.supporterArrays[0];
@@ -43,7 +43,7 @@ public class SupporterTests : GameTest
     }
 
     [Fact]
-    public void J28_FireMageThrowsAFireballAtTheNearestMonster()
+    public void FireMageThrowsAFireballAtTheNearestMonster()
     {
         var battle = Battle("Fire Mage");
         var mage = battle.game.supporterArrays[0];
@@ -75,7 +75,7 @@ public class SupporterTests : GameTest
     }
 
     [Fact]
-    public void J29_KnightOpensTheGatePushesMonstersBackAndSummonsKnights()
+    public void KnightOpensTheGatePushesMonstersBackAndSummonsKnights()
     {
         var battle = Summon("MainGame");
         var monsters = battle.Monsters();
@@ -98,7 +98,7 @@ public class SupporterTests : GameTest
     }
 
     [Fact]
-    public void J29_SmallKnightRunsStopsByAMonsterHitsItEachCycleAndDies()
+    public void SmallKnightRunsStopsByAMonsterHitsItEachCycleAndDies()
     {
         var battle = Summon("MainGame");
         EngineHost.Run(0.3f);
