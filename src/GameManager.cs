@@ -994,7 +994,7 @@ public class GameManager : MonoBehaviour
             trajectoryPoints = new List<GameObject>();
             for (int i = 0; i < numOfTrajectoryPoints; i++)
             {
-                GameObject tempGameObject = Instantiate(TrajectoryPointPrefeb) as GameObject;
+                GameObject tempGameObject = Instantiate(TrajectoryPointPrefeb);
                 tempGameObject.GetComponent<SpriteRenderer>().enabled = false;
                 trajectoryPoints.Insert(i, tempGameObject);
             }

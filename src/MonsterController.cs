@@ -90,7 +90,7 @@ public class MonsterController : MonoBehaviour
         if (!gameManager.firstMonsterGened)
         {
             gameManager.firstMonsterGened = true;
-            GameObject _hand = (GameObject)Instantiate(Resources.Load("Hand")) as GameObject;
+            GameObject _hand = Instantiate(Resources.Load("Hand")) as GameObject;
             _hand.transform.SetParent(gameManager.pausePanel.transform.parent);
             _hand.transform.SetAsFirstSibling();
             _hand.transform.localScale = Vector3.one;
@@ -250,7 +250,7 @@ public class MonsterController : MonoBehaviour
                 {
                     PlaySound(1);
                     PlayAnim("attack", false);
-                    GameObject newBomb = (GameObject)Instantiate(bomb);
+                    GameObject newBomb = Instantiate(bomb);
                     if(pointBomb != null)
                     {
                         newBomb.transform.position = pointBomb.position;
@@ -315,7 +315,7 @@ public class MonsterController : MonoBehaviour
                 case SkillType.Throwing:
                     if (_currentTartget == null) break;
                     PlayAnim(_animNames[_rdSkill], false);
-                    GameObject newBomb = (GameObject)Instantiate(bomb);
+                    GameObject newBomb = Instantiate(bomb);
                     if(pointBomb != null)
                     {
                         newBomb.transform.position = pointBomb.position;
@@ -523,7 +523,7 @@ public class MonsterController : MonoBehaviour
         foreach(BaseSubcharacter _sup in gameManager.supporterArrays)
         {
             _sup.Stun(true);
-            GameObject _ice = (GameObject)Instantiate(Resources.Load("IceBlast")) as GameObject;
+            GameObject _ice = Instantiate(Resources.Load("IceBlast")) as GameObject;
             _ice.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
             _ice.transform.position = _sup.transform.parent.FindChild("EffectPoint").position;
             _ice.SetActive(true);
@@ -539,7 +539,7 @@ public class MonsterController : MonoBehaviour
 
     private IEnumerator HealthByTime(int _time)
     {
-        Collider2D[] hitColliders = Physics2D.OverlapCircleAll(transform.position, 0.79999995f, LayerMask.GetMask(("Monster")));
+        Collider2D[] hitColliders = Physics2D.OverlapCircleAll(transform.position, 0.79999995f, LayerMask.GetMask("Monster"));
         transform.FindChild("RecoveryHealth").gameObject.SetActive(true);
         for(int i = 0; i < _time; i ++)
         {

@@ -57,7 +57,7 @@ public class Projectile : MonoBehaviour
 
 	void OnCollisionEnter2D(Collision2D col)
 	{
-		GameObject _explosion = GameObject.Instantiate(explosionEffect) as GameObject;
+		GameObject _explosion = GameObject.Instantiate(explosionEffect);
 		_explosion.transform.position = transform.position;
 		_explosion.SetActive(true);
 		if (col.transform.tag == "Enemy" && col.transform.GetComponent<MonsterController>() != null) {
@@ -69,7 +69,7 @@ public class Projectile : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D col) {
 		if (col.transform.tag == "Land" || col.transform.tag == "Enemy") {
-			GameObject _explosion = GameObject.Instantiate(explosionEffect) as GameObject;
+			GameObject _explosion = GameObject.Instantiate(explosionEffect);
 			_explosion.transform.position = transform.position;
 			if (col.transform.tag == "Land") {
 				_explosion.transform.position = _explosion.transform.position + Vector3.down;

@@ -80,7 +80,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 			iTween.ShakeRotation(gameManager.gameObject, Vector3.one * 0.5f, 0.5f);
 		}
 		if (effectArea != EffectArea.Rolling) {
-			GameObject _explosion = GameObject.Instantiate(explosionEffect_Air) as GameObject;
+			GameObject _explosion = GameObject.Instantiate(explosionEffect_Air);
 			_explosion.transform.position = transform.position;
 			if (effectArea != EffectArea.Light) {
 				_explosion.SetActive(true);
@@ -163,7 +163,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 		else {
 			if (col.transform.tag == "Land") {
 				_countCollisionTriggered++;
-				GameObject _explosion = GameObject.Instantiate(explosionEffect_Air) as GameObject;
+				GameObject _explosion = GameObject.Instantiate(explosionEffect_Air);
 				if (_explosion.GetComponent<EffectOnLand>() != null) {
 					_explosion.GetComponent<EffectOnLand>().canon = canonController;
 					_explosion.GetComponent<EffectOnLand>().effectType = (int)effectArea;
@@ -207,7 +207,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 		if (col.transform.tag == "Enemy") {
 			if (effectArea != EffectArea.Light && effectArea != EffectArea.Magnet) {
 				if (explosionEffect_Air != null) {
-					GameObject _explosion = GameObject.Instantiate(explosionEffect_Air) as GameObject;
+					GameObject _explosion = GameObject.Instantiate(explosionEffect_Air);
 					_explosion.transform.position = transform.position;
 					_explosion.SetActive(true);
 					Destroy(_explosion, 1f);
@@ -222,7 +222,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 		}
 		if (col.transform.tag == "Land") {
 			if (effectArea != EffectArea.Light) {
-				GameObject _explosion = GameObject.Instantiate(explosionEffect_Air) as GameObject;
+				GameObject _explosion = GameObject.Instantiate(explosionEffect_Air);
 				_explosion.transform.position = transform.position + Vector3.down * 0.05f;
 				_explosion.SetActive(true);		
 				Collider2D[] _colliders = Physics2D.OverlapCircleAll(transform.position, _aoeRange * 0.08f, LayerMask.GetMask("Monster"));
