@@ -103,9 +103,9 @@ public class CategoryView : BaseUIMenuScene {
     {
         // Level 0 or above opens a game scene chosen by level range; anything else returns to the
         // main menu.
-        if (UpgradeShopController.currrentLevel >= 0)
+        if (UpgradeShopController.currentLevel >= 0)
         {
-            GameManager.Level = UpgradeShopController.currrentLevel;
+            GameManager.Level = UpgradeShopController.currentLevel;
             // 0-14 MainGame, 15-24 Desert, 25-38 Hell, 39 and up Forest.
             if (GameManager.Level <= 14)
             {

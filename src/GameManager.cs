@@ -383,7 +383,7 @@ public class GameManager : MonoBehaviour
     public void OnClickUpgrade()
     {
         MusicManager.instance.PlayOneShot(buttonClickSound);
-        UpgradeShopController.currrentLevel = Level;
+        UpgradeShopController.currentLevel = Level;
         Debug.Log("CurrentLevel: " + Level);
         SceneManager.LoadScene("UpgradeShop");
     }

@@ -29,7 +29,7 @@ public class MainMenuController : BaseUIMenuScene
 
         MusicManager.instance.PlayMusic(mainTheme);
 
-        UpgradeShopController.currrentLevel = -1;
+        UpgradeShopController.currentLevel = -1;
     }
 
     public override void OnClickBackButton()

@@ -10,7 +10,7 @@ public class UpgradeShopController : MonoBehaviour
     /// <summary>
     /// The level the shop was opened from, to go back to; -1 means it was opened from the menu.
     /// </summary>
-    public static int currrentLevel = -1;
+    public static int currentLevel = -1;
 
     [SerializeField] private UpgradeShopView view;
 

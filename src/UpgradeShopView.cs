@@ -40,14 +40,14 @@ public class UpgradeShopView : BaseUIMenuScene
     {
         // A negative stored level leads back to the main menu; otherwise that level is reloaded in
         // its themed scene.
-        if (UpgradeShopController.currrentLevel < 0)
+        if (UpgradeShopController.currentLevel < 0)
         {
             Context.Waiting.ShowWaiting();
             SceneManager.LoadSceneAsync("MainMenu");
         }
         else
         {
-            GameManager.Level = UpgradeShopController.currrentLevel;
+            GameManager.Level = UpgradeShopController.currentLevel;
 
             // Level ranges map to scenes: up to 14 base, 15–24 desert, 25–38 hell, above 38
             // forest.

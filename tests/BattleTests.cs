@@ -331,8 +331,8 @@ public class BattleEndTests : GameTest
         Assert.Equal(1, Singleton<AdmobManager>.Instance.InterstitialShows);
         EngineHost.Step();
         Assert.Equal("UpgradeShop", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(1, UpgradeShopController.currrentLevel);
-        UpgradeShopController.currrentLevel = -1;
+        Assert.Equal(1, UpgradeShopController.currentLevel);
+        UpgradeShopController.currentLevel = -1;
     }
 
     [Fact]

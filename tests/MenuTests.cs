@@ -250,7 +250,7 @@ public class MenuTests : GameTest
         Assert.True(Context.Waiting.gameObject.activeSelf);
         EngineHost.Step(4);
         Assert.Equal("Category", SceneManager.GetActiveScene().name);
-        Assert.Equal(-1, UpgradeShopController.currrentLevel);
+        Assert.Equal(-1, UpgradeShopController.currentLevel);
     }
 
     [Fact]
@@ -301,11 +301,11 @@ public class MenuTests : GameTest
         Assert.NotNull(GameObject.Find("StatPanel"));
 
         MenuScenes.Register();
-        UpgradeShopController.currrentLevel = 16;
+        UpgradeShopController.currentLevel = 16;
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step(2);
         Assert.Equal(16, GameManager.Level);
         Assert.Equal("MainGame_Desert", LoadingScene.sceneToLoad);
-        UpgradeShopController.currrentLevel = -1;
+        UpgradeShopController.currentLevel = -1;
     }
 }

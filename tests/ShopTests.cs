@@ -191,7 +191,7 @@ public class ShopTests : GameTest
         Assert.False(Context.Waiting.gameObject.activeSelf);
 
         EngineHost.SceneBuilders["Loading"] = () => MenuScenes.Loading();
-        UpgradeShopController.currrentLevel = 20;
+        UpgradeShopController.currentLevel = 20;
         try
         {
             Open().OnClickBackButton();
@@ -202,6 +202,6 @@ public class ShopTests : GameTest
             EngineHost.Run(0.6f);
             Assert.Equal("MainGame_Desert", SceneManager.GetActiveScene().name);
         }
-        finally { UpgradeShopController.currrentLevel = -1; }
+        finally { UpgradeShopController.currentLevel = -1; }
     }
 }
