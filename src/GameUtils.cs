@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameUtils
 {
-    public static int Dinamond
+    public static int Diamond
     {
         get
         {

@@ -93,9 +93,9 @@ public class DataTests : GameTest
     {
         Assert.Equal(969696969, GameUtils.Gold);
         GameUtils.Gold = 120;
-        GameUtils.Dinamond = 7;
+        GameUtils.Diamond = 7;
         Assert.Equal(120, PlayerPrefs.GetInt("Player_Gold"));
-        Assert.Equal(7, GameUtils.Dinamond);
+        Assert.Equal(7, GameUtils.Diamond);
 
         for (var i = 0; i < 200; i++)
         {
