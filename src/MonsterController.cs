@@ -262,7 +262,7 @@ public class MonsterController : MonoBehaviour
                     Projectile newBombScript = newBomb.GetComponent<Projectile>();
                     if(newBombScript != null && _currentTartget != null)
                     {
-                        newBombScript._damage = Damge();
+                        newBombScript._damage = Damage();
                         newBombScript.targetPosition = _currentTartget.position;
                         newBombScript.lobTime = Vector3.Distance(newBomb.transform.position, _currentTartget.position) * 0.1f;
                     }
@@ -295,11 +295,11 @@ public class MonsterController : MonoBehaviour
                     {
                         if (_currentTartget.GetComponent<Small_Knight_Supporter>() != null)
                         {
-                            _currentTartget.GetComponent<Small_Knight_Supporter>().Hit(Damge());
+                            _currentTartget.GetComponent<Small_Knight_Supporter>().Hit(Damage());
                         }
                         else
                         {
-                            gameManager.Hit(Damge());
+                            gameManager.Hit(Damage());
                         }
                     }
                 }
@@ -326,7 +326,7 @@ public class MonsterController : MonoBehaviour
                     }
                     Projectile newBombScript = newBomb.GetComponent<Projectile>();
                     newBombScript.targetPosition = _currentTartget.position;
-                    newBombScript._damage = Damge();
+                    newBombScript._damage = Damage();
                     Vector3 _direction = new Vector3();
                     if (newBombScript.core != null && newBombScript.core.GetComponent<ProjectileDetectCollision>() != null)
                     {
@@ -413,7 +413,7 @@ public class MonsterController : MonoBehaviour
                             _tree.transform.position = transform.position + Vector3.left;
                         }
                         Projectile _projectileScript = _tree.GetComponent<Projectile>();
-                        _projectileScript._damage = Damge();
+                        _projectileScript._damage = Damage();
                         Vector3 _dir = new Vector3();
                         if (_projectileScript.core != null && _projectileScript.core.GetComponent<ProjectileDetectCollision>() != null && _currentTartget != null)
                         {
@@ -529,7 +529,7 @@ public class MonsterController : MonoBehaviour
             _ice.SetActive(true);
             Destroy(_ice, _time);
         }
-        gameManager.Hit(Damge());
+        gameManager.Hit(Damage());
         yield return new WaitForSeconds(_time);
         foreach(BaseSubcharacter _sup in gameManager.supporterArrays)
         {
@@ -587,7 +587,7 @@ public class MonsterController : MonoBehaviour
         {
             if(_trans.GetComponent<MonsterController>() != null)
             {
-                _trans.GetComponent<MonsterController>().IncreaseDamgeSpeed(0.2f);
+                _trans.GetComponent<MonsterController>().IncreaseDamageSpeed(0.2f);
             }
         }
         yield return new WaitForSeconds(1f);
@@ -602,7 +602,7 @@ public class MonsterController : MonoBehaviour
         }
     }
 
-    public void IncreaseDamgeSpeed(float _amount)
+    public void IncreaseDamageSpeed(float _amount)
     {
         if (coreAnim != null && coreAnim.GetComponent<SpriteRenderer>() != null)
         {
@@ -656,10 +656,10 @@ public class MonsterController : MonoBehaviour
                     Debug.Log("While move random");
                     float _randomX = Random.Range(_topLeftPoint.x, _bottomRightPoint.x);
                     float _randomY = Random.Range(_bottomRightPoint.y, _topLeftPoint.y);                
-                    float _timeCaculated = Vector3.Distance(transform.position, new Vector3(_randomX, _randomY, transform.position.z));
+                    float _timeCalculated = Vector3.Distance(transform.position, new Vector3(_randomX, _randomY, transform.position.z));
                     
-                    iTween.MoveTo(transform.gameObject, iTween.Hash("position", new Vector3(_randomX, _randomY, transform.position.z), "time", _timeCaculated * 0.5f, "islocal", false, "easetype", iTween.EaseType.linear));
-                    yield return new WaitForSeconds(_timeCaculated * 0.5f + 0.5f);
+                    iTween.MoveTo(transform.gameObject, iTween.Hash("position", new Vector3(_randomX, _randomY, transform.position.z), "time", _timeCalculated * 0.5f, "islocal", false, "easetype", iTween.EaseType.linear));
+                    yield return new WaitForSeconds(_timeCalculated * 0.5f + 0.5f);
                     if (!_isDeath)
                     {
                         StopCoroutine("RandomAttack");
@@ -705,7 +705,7 @@ public class MonsterController : MonoBehaviour
         Destroy(this.gameObject);
     }
 
-    public float Damge()
+    public float Damage()
     {
         return GameUtils.RollDamage(minDamage, maxDamage);
     }

@@ -44,7 +44,7 @@ public class Projectile : MonoBehaviour
 		Destroy(gameObject);
 	}
 
-	public float CaculaDamage() {
+	public float CalculateDamage() {
 		float _result = 0;
 		int _random = Random.Range(0, 100);
 		if (_random < critChance) {
@@ -61,7 +61,7 @@ public class Projectile : MonoBehaviour
 		_explosion.transform.position = transform.position;
 		_explosion.SetActive(true);
 		if (col.transform.tag == "Enemy" && col.transform.GetComponent<MonsterController>() != null) {
-			col.transform.GetComponent<MonsterController>().Hit(CaculaDamage(), _dmgType, _damage);
+			col.transform.GetComponent<MonsterController>().Hit(CalculateDamage(), _dmgType, _damage);
 		}
 		Destroy(gameObject);
 		Destroy(_explosion, 1f);
@@ -76,7 +76,7 @@ public class Projectile : MonoBehaviour
 			}
 			_explosion.SetActive(true);
 			if (col.transform.tag == "Enemy" && col.transform.GetComponent<MonsterController>() != null) {
-				col.transform.GetComponent<MonsterController>().Hit(CaculaDamage(), _dmgType, _damage);
+				col.transform.GetComponent<MonsterController>().Hit(CalculateDamage(), _dmgType, _damage);
 			}
 			if (col.transform.tag == "Land") {
 				Destroy(gameObject);

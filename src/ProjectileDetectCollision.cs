@@ -58,7 +58,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 		}
 	}
 
-	float CaculaDamage()
+	float CalculateDamage()
 	{
 		float _result = 0;
 		int _random = Random.Range(0, 100);
@@ -95,7 +95,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 						if (effectArea != EffectArea.None) {
 							foreach (Collider2D _col in _colliders) {
 								if (_col.GetComponent<MonsterController>() != null) {
-									canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CaculaDamage());
+									canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CalculateDamage());
 								}
 							}
 						} else {
@@ -115,9 +115,9 @@ public class ProjectileDetectCollision : MonoBehaviour
 							foreach (Collider2D _col in _colliders) {
 								if (_col.GetComponent<MonsterController>() != null) {
 									if (_col == _colliders [target]) {
-										canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CaculaDamage());
+										canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CalculateDamage());
 									} else {
-										canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage * 0.5f, (int)effectArea, CaculaDamage() * 0.5f);
+										canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage * 0.5f, (int)effectArea, CalculateDamage() * 0.5f);
 									}
 								}
 							}
@@ -128,7 +128,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 					Collider2D[] _colliders = Physics2D.OverlapCircleAll(transform.position, _aoeRange * 0.08f, LayerMask.GetMask("Monster"));
 					foreach (Collider2D _col in _colliders) {
 						if (_col.GetComponent<MonsterController>() != null) {
-							_col.transform.GetComponent<MonsterController>().Hit(CaculaDamage(), _dmgType, _damage);
+							_col.transform.GetComponent<MonsterController>().Hit(CalculateDamage(), _dmgType, _damage);
 						}
 					}
 				}
@@ -171,7 +171,7 @@ public class ProjectileDetectCollision : MonoBehaviour
 				Collider2D[] _colliders = Physics2D.OverlapCircleAll(transform.position, _aoeRange * 0.08f, LayerMask.GetMask("Monster"));
 				foreach (Collider2D _col in _colliders) {
 					if (_col.GetComponent<MonsterController>() != null) {
-						_col.transform.GetComponent<MonsterController>().Hit(CaculaDamage(), _dmgType, _damage);
+						_col.transform.GetComponent<MonsterController>().Hit(CalculateDamage(), _dmgType, _damage);
 					}
 
 				}
@@ -213,9 +213,9 @@ public class ProjectileDetectCollision : MonoBehaviour
 					Destroy(_explosion, 1f);
 				}
 				if (col.transform.GetComponent<MonsterController>() != null) {
-					col.transform.GetComponent<MonsterController>().Hit(CaculaDamage(), _dmgType, _damage);
+					col.transform.GetComponent<MonsterController>().Hit(CalculateDamage(), _dmgType, _damage);
 					if (canonController != null) {
-						canonController.AddEffect(col.transform.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CaculaDamage());
+						canonController.AddEffect(col.transform.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CalculateDamage());
 					}
 				}
 			}
@@ -231,7 +231,7 @@ public class ProjectileDetectCollision : MonoBehaviour
                 {
                     if (_col.GetComponent<MonsterController>() != null)
                     {
-                        canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CaculaDamage());
+                        canonController.AddEffect(_col.GetComponent<MonsterController>(), transform.position, _damage, (int)effectArea, CalculateDamage());
                     }
                 }
                 Destroy(_explosion, 1f);
