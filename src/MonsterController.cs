@@ -81,7 +81,7 @@ public class MonsterController : MonoBehaviour
     private float _posY = 0.0f, _posX = 0.0f;
     private Material _defaultMat;
     private bool _onHitOther = false;
-    private Transform _currentTartget;
+    private Transform _currentTarget;
     private bool _isStopAttack = false;
     private bool _onFlashMoving = false;
 
@@ -154,12 +154,12 @@ public class MonsterController : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(_footPoint.position, gameManager.towerTargetPoint.position - _footPoint.position, 20.0f, LayerMask.GetMask("Player"));
             if (hit.collider != null)
             {
-                _currentTartget = hit.transform;
+                _currentTarget = hit.transform;
                 fp = hit.point;
                 Debug.DrawLine(_footPoint.position, hit.point, Color.red);
             }
             _distance = Vector3.Distance(fp, _footPoint.position);
-            if (_currentTartget != null)
+            if (_currentTarget != null)
             {
                 if (!_isInRange && !_isDeath)
                 {
@@ -167,7 +167,7 @@ public class MonsterController : MonoBehaviour
                     {
                         GetComponent<Rigidbody2D>().velocity = new Vector2(movex * Speed, movey * Speed);
                     }
-                    if (_distance < range && _currentTartget.tag.Contains("Tower"))
+                    if (_distance < range && _currentTarget.tag.Contains("Tower"))
                     {
                         GetComponent<Rigidbody2D>().velocity = Vector2.zero;
                         _isInRange = true;
@@ -260,11 +260,11 @@ public class MonsterController : MonoBehaviour
                         newBomb.transform.position = transform.position + Vector3.left;
                     }
                     Projectile newBombScript = newBomb.GetComponent<Projectile>();
-                    if(newBombScript != null && _currentTartget != null)
+                    if(newBombScript != null && _currentTarget != null)
                     {
                         newBombScript._damage = Damage();
-                        newBombScript.targetPosition = _currentTartget.position;
-                        newBombScript.lobTime = Vector3.Distance(newBomb.transform.position, _currentTartget.position) * 0.1f;
+                        newBombScript.targetPosition = _currentTarget.position;
+                        newBombScript.lobTime = Vector3.Distance(newBomb.transform.position, _currentTarget.position) * 0.1f;
                     }
                     Vector3 _direction = new Vector3();
                     if (newBombScript.core != null && newBombScript.core.GetComponent<ProjectileDetectCollision>() != null)
@@ -291,11 +291,11 @@ public class MonsterController : MonoBehaviour
                     PlayAnim("attack", false);
                     yield return new WaitForSeconds(delayAttackTime);
                     PlaySound(1);
-                    if(_currentTartget != null)
+                    if(_currentTarget != null)
                     {
-                        if (_currentTartget.GetComponent<Small_Knight_Supporter>() != null)
+                        if (_currentTarget.GetComponent<Small_Knight_Supporter>() != null)
                         {
-                            _currentTartget.GetComponent<Small_Knight_Supporter>().Hit(Damage());
+                            _currentTarget.GetComponent<Small_Knight_Supporter>().Hit(Damage());
                         }
                         else
                         {
@@ -313,7 +313,7 @@ public class MonsterController : MonoBehaviour
                 case SkillType.None:
                     break;
                 case SkillType.Throwing:
-                    if (_currentTartget == null) break;
+                    if (_currentTarget == null) break;
                     PlayAnim(_animNames[_rdSkill], false);
                     GameObject newBomb = Instantiate(bomb);
                     if(pointBomb != null)
@@ -325,12 +325,12 @@ public class MonsterController : MonoBehaviour
                         newBomb.transform.position = transform.position + Vector3.left;
                     }
                     Projectile newBombScript = newBomb.GetComponent<Projectile>();
-                    newBombScript.targetPosition = _currentTartget.position;
+                    newBombScript.targetPosition = _currentTarget.position;
                     newBombScript._damage = Damage();
                     Vector3 _direction = new Vector3();
                     if (newBombScript.core != null && newBombScript.core.GetComponent<ProjectileDetectCollision>() != null)
                     {
-                        _direction = (_currentTartget.position - newBomb.transform.position).normalized;
+                        _direction = (_currentTarget.position - newBomb.transform.position).normalized;
                         float _angle = Vector3.Angle(Vector3.left, _direction);
                         newBombScript.core.transform.eulerAngles = new Vector3(0f, 0f, _angle * -1);
                         newBombScript.core.GetComponent<ProjectileDetectCollision>().gameManager = gameManager;
@@ -415,9 +415,9 @@ public class MonsterController : MonoBehaviour
                         Projectile _projectileScript = _tree.GetComponent<Projectile>();
                         _projectileScript._damage = Damage();
                         Vector3 _dir = new Vector3();
-                        if (_projectileScript.core != null && _projectileScript.core.GetComponent<ProjectileDetectCollision>() != null && _currentTartget != null)
+                        if (_projectileScript.core != null && _projectileScript.core.GetComponent<ProjectileDetectCollision>() != null && _currentTarget != null)
                         {
-                            _dir = (_currentTartget.position - _tree.transform.position).normalized;
+                            _dir = (_currentTarget.position - _tree.transform.position).normalized;
 
                              float _angle = Vector3.Angle(Vector3.left, _dir);
                             _projectileScript.core.transform.eulerAngles = new Vector3(0f, 0f, _angle * -1);

@@ -16,7 +16,7 @@ public class Small_Knight_Supporter : BaseSubcharacter
     public float health;
     bool _isAttacking;
     bool _isInRange;
-    Transform _currentTartget;
+    Transform _currentTarget;
     float range = 0.6f;
     void Start()
     {
@@ -32,22 +32,22 @@ public class Small_Knight_Supporter : BaseSubcharacter
         // the world origin.
         Vector2 hitPoint = new Vector2();
         int _layerMask = LayerMask.GetMask("Monster");
-        // Casts 20 units right on the Monster layer only. The last hit stays in _currentTartget
+        // Casts 20 units right on the Monster layer only. The last hit stays in _currentTarget
         // after the ray stops hitting.
         RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.right, 20, _layerMask);
         if (hit.collider)
         {
-            _currentTartget = hit.transform;
+            _currentTarget = hit.transform;
             hitPoint = hit.point;
             Debug.DrawLine(transform.position, hit.point, Color.green);
         }
         if (!_isInRange && !_isDeath)
         {
             GetComponent<Rigidbody2D>().velocity = new Vector2(1 * movementSpeed, 0);
-            if (_currentTartget != null)
+            if (_currentTarget != null)
             {
                 // Stopping needs a tag containing "Enemy" and this unit still alive.
-                if (Vector3.Distance(hitPoint, transform.position) < range && _currentTartget.tag.Contains("Enemy") && health > 0)
+                if (Vector3.Distance(hitPoint, transform.position) < range && _currentTarget.tag.Contains("Enemy") && health > 0)
                 {
                     GetComponent<Rigidbody2D>().velocity = Vector2.zero;
                     // Kinematic so collisions no longer move the body while it fights.
@@ -101,19 +101,19 @@ public class Small_Knight_Supporter : BaseSubcharacter
         while (_isInRange && !_isDeath)
         {
             Debug.Log("While Small Knight ");
-            if (_currentTartget != null && !_currentTartget.GetComponent<MonsterController>()._isDeath)
+            if (_currentTarget != null && !_currentTarget.GetComponent<MonsterController>()._isDeath)
             {
                 GetComponent<Rigidbody2D>().isKinematic = true;
                 PlayAnim("attack", false);
                 yield return new WaitForSeconds(0.5f);
                 // Checked again after the windup because the target may have died or been
                 // destroyed meanwhile.
-                if (_currentTartget != null && !_currentTartget.GetComponent<MonsterController>()._isDeath)
+                if (_currentTarget != null && !_currentTarget.GetComponent<MonsterController>()._isDeath)
                 {
-                    _currentTartget.GetComponent<MonsterController>().Hit(damage, 1, damage);
+                    _currentTarget.GetComponent<MonsterController>().Hit(damage, 1, damage);
 
 
-                    if (_currentTartget.GetComponent<MonsterController>().health <= 0)
+                    if (_currentTarget.GetComponent<MonsterController>().health <= 0)
                     {
                         GetComponent<Rigidbody2D>().isKinematic = false;
                         _isAttacking = false;
