@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Once the cooldown runs out, Update calls SpecialSKill by itself, and the base SpecialSKill
+/// Once the cooldown runs out, Update calls SpecialSkill by itself, and the base SpecialSkill
 /// starts the cooldown again. With cooldownTime 5 the skill fires about every 5 seconds.
 /// </summary>
 public class BaseSubcharacter : MonoBehaviour {
@@ -53,7 +53,7 @@ public class BaseSubcharacter : MonoBehaviour {
   /// Overrides must call the base to start the cooldown again. If they don't, _currentCooldown
   /// stays at or below zero and the skill fires every frame.
   /// </summary>
-  public virtual void SpecialSKill()
+  public virtual void SpecialSkill()
   {
     _isCooldown = true;
     _currentCooldown = cooldownTime;
@@ -67,7 +67,7 @@ public class BaseSubcharacter : MonoBehaviour {
     else
     {
       _isCooldown = false;
-      SpecialSKill();
+      SpecialSkill();
     }
   }
 

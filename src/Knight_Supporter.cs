@@ -36,11 +36,11 @@ public class Knight_Supporter : BaseSubcharacter
         _animator = GetComponent<Animator>();
     }
 
-    public override void SpecialSKill()
+    public override void SpecialSkill()
     {
         if (!_isStun)
         {
-            base.SpecialSKill();
+            base.SpecialSkill();
 
             StartCoroutine(SummonSkill());
         }

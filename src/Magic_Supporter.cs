@@ -18,11 +18,11 @@ public class Magic_Supporter : BaseSubcharacter {
         _currentPos = transform.position;
     }
 
-    public override void SpecialSKill()
+    public override void SpecialSkill()
     {
         if (!_isStun)
         {
-            base.SpecialSKill();
+            base.SpecialSkill();
             StartCoroutine(AutoAttack());
         }
     }

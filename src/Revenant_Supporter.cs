@@ -13,20 +13,20 @@ public class Revenant_Supporter : BaseSubcharacter {
     public Transform pointBullet;
     public Transform hand;
     Vector3 _currentPos;
-    float _maxAttackSPeed;
+    float _maxAttackSpeed;
     float _maxCritChance;
     public float duration = 10;
     /// <summary>
-    /// Caches the inspector values so UsingSKill can restore them after its boost.
+    /// Caches the inspector values so UsingSkill can restore them after its boost.
     /// </summary>
     void Start() {
         _maxCritChance = critChance;
-        _maxAttackSPeed = attackSpeed;
+        _maxAttackSpeed = attackSpeed;
         _currentPos = transform.position;
     }
-    public override void SpecialSKill() {
+    public override void SpecialSkill() {
         if(!_isStun) {
-            base.SpecialSKill();
+            base.SpecialSkill();
             StartCoroutine(AutoAttack());
         }
     }
@@ -34,11 +34,11 @@ public class Revenant_Supporter : BaseSubcharacter {
     /// For duration seconds attack speed is scaled to 30% and crit chance doubled, e.g. 2.0 becomes
     /// 0.6 and 10 becomes 20; both then revert to the values cached in Start.
     /// </summary>
-    IEnumerator UsingSKill() {
-        attackSpeed = _maxAttackSPeed * 0.3f;
+    IEnumerator UsingSkill() {
+        attackSpeed = _maxAttackSpeed * 0.3f;
         critChance = _maxCritChance * 2;
         yield return new WaitForSeconds(duration);
-        attackSpeed = _maxAttackSPeed;
+        attackSpeed = _maxAttackSpeed;
         critChance = _maxCritChance;
     }
     IEnumerator AutoAttack() {
