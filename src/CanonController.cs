@@ -109,10 +109,10 @@ public class CanonController : MonoBehaviour
   {
     _maxAngle = 0.66300005f;
   }
-  float _speedCanonROtation = 90;
+  float _speedCanonRotation = 90;
   public void OnSubmitAngle()
   {
-    _speedCanonROtation = 75;
+    _speedCanonRotation = 75;
   }
   float _canonForce = 7f;
   public void OnSubmitForce()
@@ -137,11 +137,11 @@ public class CanonController : MonoBehaviour
       // so the aim swings from about 0 to 83 degrees and turns back at each end.
       if (transform.localRotation.z >= _maxAngle)
       {
-        rotationAmount = _speedCanonROtation * -1;
+        rotationAmount = _speedCanonRotation * -1;
       }
       else if (transform.localRotation.z <= 0)
       {
-        rotationAmount = _speedCanonROtation;
+        rotationAmount = _speedCanonRotation;
       }
 
       transform.Rotate(0, 0, _moveStep);
@@ -228,7 +228,7 @@ public class CanonController : MonoBehaviour
         _projectileAmount = 3;
       }
       // Each extra triple shot gets 250 less force. At z 0.5 the forces are 2400, 2150 and 1900.
-      float[] _arrayPosOffset = { 0, -250, -500 };
+      float[] _arrayForceOffset = { 0, -250, -500 };
       for (int i = 0; i < _projectileAmount; i++)
       {
         //generate bullet
@@ -248,7 +248,7 @@ public class CanonController : MonoBehaviour
         _audioSource.PlayOneShot(fireSound);
 
         _bullet.SetActive(true);
-        float _temForce = (_canonForce * 1000) * transform.localRotation.z + _arrayPosOffset[i];
+        float _temForce = (_canonForce * 1000) * transform.localRotation.z + _arrayForceOffset[i];
         // Below z 0.1 a fixed force of 500 is used, so a quick tap still fires. All three triple
         // shots then get the same force.
         if (transform.localRotation.z < 0.1f)

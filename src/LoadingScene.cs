@@ -51,13 +51,13 @@ public class LoadingScene : MonoBehaviour {
         StartCoroutine(LoadAsync(sceneToLoad));
     }
 
-    IEnumerator LoadAsync(string levelNanme)
+    IEnumerator LoadAsync(string levelName)
     {
         ShowLoadingVisuals();
         FadeIn();
         // One frame passes so the tip and overlay draw before loading starts.
         yield return null;
-        StartOperation(levelNanme);
+        StartOperation(levelName);
         float lastProgress = 0.0f;
         while (!DoneLoading())
         {

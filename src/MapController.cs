@@ -17,7 +17,7 @@ public class MapController : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     public float time;
     public RectTransform canvas;
 
-    private RectTransform _rTRans;
+    private RectTransform _rectTransform;
 
     private float _width;
     private float _height;
@@ -33,12 +33,12 @@ public class MapController : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     {
         get
         {
-            if (_rTRans == null)
+            if (_rectTransform == null)
             {
-                _rTRans = base.transform as RectTransform;
+                _rectTransform = base.transform as RectTransform;
             }
 
-            return _rTRans;
+            return _rectTransform;
         }
     }
 

@@ -33,12 +33,11 @@ public class SunraySupportDevice : MonoBehaviour
         StartCoroutine(GenProjectiles(_desPos));
     }
 
-    public void SetInfo(float _dmg, float _crit, float _aoeChance)
+    public void SetInfo(float _dmg, float _crit, float _aoe)
     {
         damage = _dmg;
         critChance = _crit;
-        // The third argument is stored as aoeRange.
-        aoeRange = _aoeChance;
+        aoeRange = _aoe;
     }
 
     /// <summary>
