@@ -77,8 +77,8 @@ public class AchievementGroup
 
     public AchievementItem GetPresentAchivement()
     {
-        int _claimAchivement = PlayerPrefs.GetInt("Claim_" + groupName, 0);
-        int _progressAchivement = PlayerPrefs.GetInt(groupName, 0);
+        int _claimAchivement = PlayerPrefs.GetInt(Achievement.CLAIM + groupName, Achievement.DEFAULT_VALUE);
+        int _progressAchivement = PlayerPrefs.GetInt(groupName, Achievement.DEFAULT_VALUE);
 
         AchievementItem _itemGroup = null;
         foreach (AchievementItem _item in achievementList)

@@ -164,7 +164,7 @@ public class Knight_Supporter : BaseSubcharacter
     {
         GameObject _airBlade = Instantiate(_airBladeObject);
         _airBlade.transform.position = _pointToGenProjectile.transform.position;
-        _airBlade.GetComponent<ProjectileDetectCollision>().SetInfo(this.damage, 0f, 3f, 0);
+        _airBlade.GetComponent<ProjectileDetectCollision>().SetInfo(this.damage, 0f, 3f, (int)Monster.DAMAGE_TYPE.MAGICAL);
         _airBlade.SetActive(true);
         _airBlade.GetComponent<Rigidbody2D>().AddForce(new Vector2(500f, 0f));
         Destroy(_airBlade, 0.3f);

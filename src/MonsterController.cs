@@ -718,10 +718,10 @@ public class MonsterController : MonoBehaviour
             float _dmgCalculated = 0;
             switch (_dmgType)
             {
-                case 0://magic
+                case (int)Monster.DAMAGE_TYPE.MAGICAL://magic
                     _dmgCalculated = _dmg * (1 - 0.01f * magicResits);
                     break;
-                case 1://armor
+                case (int)Monster.DAMAGE_TYPE.PHYSICAL://armor
                     _dmgCalculated = _dmg * (1 - 0.01f * armor);
                     break;
                 case 2://true

@@ -59,7 +59,7 @@ public class Revenant_Supporter : BaseSubcharacter {
                         Projectile _proj = newBomb.GetComponent<Projectile>();
                         _proj.core.GetComponent<ProjectileDetectCollision>().gameManager = gameManager;
                         _proj.transform.position = pointBullet.position;
-                        _proj.SetInfo(damage, critChance, 1, 0);
+                        _proj.SetInfo(damage, critChance, 1, (int)Monster.DAMAGE_TYPE.MAGICAL);
                         _proj.targetPosition = _position;
                         Vector3 _direction = (_proj.targetPosition - transform.position).normalized;
                         // Vector3.Angle is unsigned (0 to 180): the sign of the direction's y turns

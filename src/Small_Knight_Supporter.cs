@@ -110,7 +110,7 @@ public class Small_Knight_Supporter : BaseSubcharacter
                 // destroyed meanwhile.
                 if (_currentTarget != null && !_currentTarget.GetComponent<MonsterController>()._isDeath)
                 {
-                    _currentTarget.GetComponent<MonsterController>().Hit(damage, 1, damage);
+                    _currentTarget.GetComponent<MonsterController>().Hit(damage, (int)Monster.DAMAGE_TYPE.PHYSICAL, damage);
 
 
                     if (_currentTarget.GetComponent<MonsterController>().health <= 0)

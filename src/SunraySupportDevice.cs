@@ -57,7 +57,7 @@ public class SunraySupportDevice : MonoBehaviour
             iTween.ShakePosition(gameObject, new Vector3(-0.2f, 0, 0), 0.1f);
 
             Projectile _projScript = _obj.GetComponent<Projectile>();
-            _projScript.SetInfo(damage, critChance, aoeRange, 1);
+            _projScript.SetInfo(damage, critChance, aoeRange, (int)Monster.DAMAGE_TYPE.PHYSICAL);
 
             _projScript.core.GetComponent<Rigidbody2D>().gravityScale = 0;
             _projScript.core.GetComponent<Rigidbody2D>().AddForce(new Vector2(_direction.x, _direction.y) * 2000);
