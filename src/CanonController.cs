@@ -160,8 +160,6 @@ public class CanonController : MonoBehaviour
         // bulletForce to vector
         Vector3 _myBulletForce = (target.position - transform.position) * _temForce;
 
-        // Calculate the bullet angle to the target x y
-        float angle = Mathf.Atan2(_myBulletForce.y, _myBulletForce.x) * Mathf.Rad2Deg;
         gameManager.setTrajectoryPoints(target.position, _myBulletForce / 2);
       }
     }
@@ -361,8 +359,7 @@ public class CanonController : MonoBehaviour
         break;
       case 2:// Fire Effect - burn damage over time.
         _monster.Hit(_dmg, (int)Monster.DAMAGE_TYPE.MAGICAL, _absDmg);
-        int damage = (int)(0.3f * this.damage);
-        _monster.gameObject.AddComponent<BurningEffect>().damage = damage;
+        _monster.gameObject.AddComponent<BurningEffect>().damage = (int)(0.3f * this.damage);
         break;
       case 3: // Sniper Drone Effect - no extra effect
         break;
@@ -374,8 +371,7 @@ public class CanonController : MonoBehaviour
         _monster._isTriggerEffect = true;
         break;
       case 6:// Toxic Effect - poison damage over time
-        int _damage = (int)(0.2f * this.damage);
-        _monster.gameObject.AddComponent<ToxicEffect>().damage = _damage;
+        _monster.gameObject.AddComponent<ToxicEffect>().damage = (int)(0.2f * this.damage);
         break;
       case 7:// Steel Effect
         _monster.Hit(_dmg,2 , _absDmg);

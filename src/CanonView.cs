@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using DG.Tweening;
 using Frictionless;
 using UnityEngine;
@@ -62,7 +61,6 @@ public class CanonView : MonoBehaviour
     public void UpdateView()
     {
         UpdateTabs();
-        var stringBuilder = new StringBuilder();
         var stat = _canonData.CurrentStatData;
         float grayScaleValue = 0;
         // No current stats means locked: the unlock panel shows the first level's figures, and the

@@ -1008,8 +1008,7 @@ public class GameManager : MonoBehaviour
         {
             if (supporter.CurrentStatData != null)
             {
-                var nameString = supporter.dataName;
-                string nameToStr = Regex.Replace(nameString, @"\s+", "");
+                string nameToStr = Regex.Replace(supporter.dataName, @"\s+", "");
                 GameObject supporterGo = Instantiate(Resources.Load("Sup/" + nameToStr)) as GameObject;
                 supporterGo.transform.SetParent(towerTransform);
                 supporterGo.transform.localScale = Vector3.one;

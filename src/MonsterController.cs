@@ -386,14 +386,12 @@ public class MonsterController : MonoBehaviour
                             {
                                 GameObject _newTrans = new GameObject();
                                 _newTrans.transform.position = _mons.position;
-                                Transform _go = _monsterPool.GetChild(i);
-                                _go.GetComponent<Rigidbody2D>().gravityScale = 0;
+                                _mons.GetComponent<Rigidbody2D>().gravityScale = 0;
                                 float lobTime = 1;
-                                iTween.MoveBy(_go.gameObject, iTween.Hash("y", 2, "time", lobTime / 2, "easeType", iTween.EaseType.easeOutQuad));
-                                iTween.MoveBy(_go.gameObject, iTween.Hash("y", -2, "time", lobTime / 2, "delay", lobTime / 2, "easeType", iTween.EaseType.easeInCubic));
-                                _go.SetParent(_newTrans.transform);
-                                iTween.RotateAdd(_go.gameObject, iTween.Hash("z", 360, "time", lobTime, "easeType", iTween.EaseType.linear));
-                                Vector3 _desPos = new Vector3((gameManager.towerTargetPoint.transform.position + Vector3.right * 2).x, _go.transform.position.y, _go.transform.position.z);
+                                iTween.MoveBy(_mons.gameObject, iTween.Hash("y", 2, "time", lobTime / 2, "easeType", iTween.EaseType.easeOutQuad));
+                                iTween.MoveBy(_mons.gameObject, iTween.Hash("y", -2, "time", lobTime / 2, "delay", lobTime / 2, "easeType", iTween.EaseType.easeInCubic));
+                                _mons.SetParent(_newTrans.transform);
+                                iTween.RotateAdd(_mons.gameObject, iTween.Hash("z", 360, "time", lobTime, "easeType", iTween.EaseType.linear));
                                 iTween.MoveTo(_newTrans, iTween.Hash("position", gameManager.towerTargetPoint.transform.position + Vector3.right * 2 + Vector3.up * 2.4f, "time", lobTime, "islocal", false, "easeType", iTween.EaseType.linear, "oncomplete", "OnCompleteToss", "oncompletetarget", gameObject, "oncompleteparams", _newTrans));
                                 _monsterNumber++;
                                 i--;
