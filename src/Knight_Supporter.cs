@@ -126,8 +126,6 @@ public class Knight_Supporter : BaseSubcharacter
         {
             if(Vector3.Distance(gameManager.towerTargetPoint.position, new Vector3(_position.x, gameManager.towerTargetPoint.position.y, gameManager.towerTargetPoint.position.z)) <= AttackRange)
             {
-                float _maxDistance = 0f;
-
                 _animator.Play("jump_tower");
                 
                 
